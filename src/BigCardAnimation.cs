@@ -3,7 +3,6 @@
  * hides the big card, makes the small-card panel visible and plays its Unfold clip.
  */
 using UnityEngine;
-using Lobby.Message;
 
 public class BigCardAnimation : MonoBehaviour
 {

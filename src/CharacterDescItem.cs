@@ -3,7 +3,6 @@
  * character's name and play-guide lines and keeps the link; OnClickWikiButton opens that link only
  * after the language, matchmaking and empty-link checks pass.
  */
-using Lobby.Message;
 using Sw.Lobby.Localization;
 using System.Text;
 using UnityEngine;

@@ -6,7 +6,6 @@
  * an error.
  */
 using BlackSurvival.Model;
-using Lobby.Message;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
