@@ -1,7 +1,8 @@
 // Stand-in for FMOD Studio (FMOD.Studio event instances and FMODUnity.RuntimeManager): events exist only once
 // a bank listing their paths is loaded (Master.bank.txt, an embedded resource: one event path a line). An
 // instance is a handle into a static table, so struct copies share its state; playing instances advance their
-// timeline with Engine frames. Host side: RuntimeManager.Playing lists what sounds now, Reset() forgets all.
+// timeline with Engine frames. Host side: RuntimeManager.Playing lists what sounds now (path, volume, timeline
+// in ms), RuntimeManager.Started logs every start (path, startPosition = offset in ms), Reset() forgets all.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,7 +24,7 @@ namespace FMOD.Studio
         public string path;
         public bool playing, released;
         public float volume = 1f;
-        public int timelinePosition;
+        public int timelinePosition, startPosition;
     }
 
     public struct EventDescription
@@ -52,7 +53,7 @@ namespace FMOD.Studio
         }
 
         /// <summary>Starting a playing instance restarts it from the beginning.</summary>
-        public RESULT start() { return With(s => { if (s.playing) s.timelinePosition = 0; s.playing = true; }); }
+        public RESULT start() { return With(s => FMODUnity.RuntimeManager.Start(s)); }
         public RESULT stop(STOP_MODE mode) { return With(s => s.playing = false); }
         public RESULT setVolume(float volume) { return With(s => s.volume = volume); }
         public RESULT setTimelinePosition(int position) { return With(s => s.timelinePosition = position); }
@@ -94,6 +95,17 @@ namespace FMODUnity
         /// <summary>Instances currently playing (path, volume, timelinePosition in ms).</summary>
         public static List<InstanceState> Playing { get { return instances.Values.Where(s => s.playing).ToList(); } }
 
+        /// <summary>Every start since the last Reset, oldest first (kept after the instance is released).</summary>
+        public static readonly List<InstanceState> Started = new List<InstanceState>();
+
+        internal static void Start(InstanceState s)
+        {
+            if (s.playing) s.timelinePosition = 0;
+            s.playing = true;
+            s.startPosition = s.timelinePosition;
+            Started.Add(s);
+        }
+
         public static bool HasBankLoaded(string bankName) { return banks.Contains(bankName); }
 
         /// <summary>Reads "NAME.bank.txt" from the embedded resources and makes its event paths known.</summary>
@@ -113,7 +125,7 @@ namespace FMODUnity
         }
 
         /// <summary>An unknown path (or no bank loaded) gives an instance with a zero handle.</summary>
-        public static EventInstance CreateInstance(string path, Transform transform)
+        public static EventInstance CreateInstance(string path, Transform transform = null)
         {
             if (!events.Contains(path))
             {
@@ -137,6 +149,7 @@ namespace FMODUnity
         public static void Reset()
         {
             instances.Clear();
+            Started.Clear();
             events.Clear();
             banks.Clear();
         }

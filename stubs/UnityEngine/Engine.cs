@@ -297,8 +297,12 @@ namespace UnityEngine
         }
     }
 
+    /// A download: no network here, so the answer is a blank placeholder image named after the address.
     public class WWW
     {
+        public readonly string url;
+        public WWW(string url) { this.url = url; }
+        public Texture2D texture => new Texture2D(1, 1) { name = url.Substring(url.LastIndexOf('/') + 1) };
         public static string EscapeURL(string s) => Uri.EscapeDataString(s);
     }
 
