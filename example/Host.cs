@@ -4,7 +4,6 @@
  * textures) so that a reader can follow the lobby's jobs.
  */
 using System;
-using System.Linq;
 using UnityEngine;
 
 public static class Host
@@ -47,7 +46,8 @@ public static class Host
     {
         if (!t.gameObject.activeSelf)
             return;
-        string shown = string.Join(" ", t.gameObject.GetComponents<UIWidget>().Select(Describe).Where(s => s != ""));
+        UIWidget widget = t.gameObject.GetComponent<UIWidget>();
+        string shown = widget ? Describe(widget) : "";
         if (shown != "")
             Console.WriteLine(new string(' ', depth * 2) + t.gameObject.name + ": " + shown);
         for (int i = 0; i < t.childCount; i++)

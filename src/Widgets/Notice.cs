@@ -26,7 +26,7 @@ public class NoticeTextureLoader : MonoBehaviour
 
     public string GetDowloadURL(Notice notice)
     {
-        return notice.imageUrl;
+        return ApiConstants.Url("/notice/image/" + notice.imageHash);
     }
 
     /// Hands the cached banner (null when there is none) to callback.

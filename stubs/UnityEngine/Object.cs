@@ -47,6 +47,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool isAsset, active = true;
         public Transform transform { get; }
+        public GameObject gameObject => this;
 
         public GameObject(string name = "New Game Object")
         {
@@ -155,7 +156,7 @@ namespace UnityEngine
             if (on == live) return;
             live = on;
             Engine.Call(this, on ? "OnEnable" : "OnDisable");
-            if (!on && !go.activeInHierarchy) Engine.StopRoutines(this, r => true);
+            if (!on && !go.activeInHierarchy && this is MonoBehaviour m) Engine.StopRoutines(m, r => true);
         }
     }
 
