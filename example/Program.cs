@@ -5,13 +5,18 @@
 using System;
 using UnityEngine;
 
-public static class Program
+public static partial class Program
 {
     public static void Main()
     {
         Engine.Reset();
         GameServer.Reset();
         PanelFramework();
+        BearPointDraw();
+        CharacterJobs();
+        CollectionEventQuestJobs();
+        NoticeCreditsBonusJobs();
+        SoundTileWidgetJobs();
     }
 
     /// Job 1: panels register, open and close with the alpha fade; a static panel stays.
