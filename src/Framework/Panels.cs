@@ -20,8 +20,8 @@ public enum ContainerTab
 public enum CollectionCategory
 {
     Inven,
-    Housing,
     Story,
+    Housing,
 }
 
 public abstract class ContainerView : MonoBehaviour
