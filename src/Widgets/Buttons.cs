@@ -55,11 +55,16 @@ public class ArchTabButton : ArchTweenButton
     public string groupName = "";
     public bool isPushed;
 
-    /// Pushes this tab (releasing the others of its group under the same parent) and runs its click.
+    /// Pushes this tab (releasing the others of its group under the same parent) and runs its click;
+    /// inside a running click a push only selects, so a click handler that pushes tabs ends.
     public void PushButton()
     {
         Select();
-        EventDelegate.Execute(Button.onClick);
+        if (UIButton.current != null)
+            return;
+        UIButton.current = Button;
+        try { EventDelegate.Execute(Button.onClick); }
+        finally { UIButton.current = null; }
     }
 
     /// A tapped tab is pushed as well; UIButton runs the click itself.

@@ -33,9 +33,12 @@ public class ExpiredTimeLabel : MonoBehaviour
         isUpdateTimeColor = active;
     }
 
-    /// Starts the countdown to time (UTC); onExpired may be null.
+    /// Starts the countdown to time (UTC); onExpired may be null. Works before Awake too (a parent's
+    /// OnEnable may start it first).
     public void setDateTime(DateTime time, Action onExpired)
     {
+        if (label == null)
+            label = GetComponent<UILabel>();
         expiredTime = time;
         this.onExpired = onExpired;
         running = true;
