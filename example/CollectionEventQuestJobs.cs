@@ -27,7 +27,7 @@ public static partial class Program
     }
 
     /// Atlases and textures the goods icons load; also clears the popups left by a former job.
-    internal static void GoodsArt()
+    public static void GoodsArt()
     {
         UIAtlas ui = GameObject.CreateAsset("UI").AddComponent<UIAtlas>(), item = GameObject.CreateAsset("ITEM").AddComponent<UIAtlas>();
         ui.AddSprite("Icon_BOOSTER_DURATION_EXP", 200, 50);
@@ -49,7 +49,7 @@ public static partial class Program
     }
 
     /// Job 5: the collection container of the main menu with its inventory and housing views.
-    internal static CollectionContainerView BuildCollection(GameObject root)
+    public static CollectionContainerView BuildCollection(GameObject root)
     {
         Add<UIPanel>(root, "MainMenu");
         Lobby_MainMenu menu = Add<Lobby_MainMenu>(root, "MainMenu");
@@ -72,14 +72,18 @@ public static partial class Program
         LobbyCollectionViewHousing housing = Add<LobbyCollectionViewHousing>(c, "Housing");
         housing.category = CollectionCategory.Housing;
         Sprite<UISprite>(c, "Housing/Room", "HousingRoom");
+        // The scene's story view is a plain view with a back button, like housing's.
+        LobbyCollectionViewHousing story = Add<LobbyCollectionViewHousing>(c, "Story");
+        story.category = CollectionCategory.Story;
         inven.gameObject.SetActive(false);
         housing.gameObject.SetActive(false);
-        container.view = new List<LobbyCollectionView> { inven, housing };
+        story.gameObject.SetActive(false);
+        container.view = new List<LobbyCollectionView> { inven, housing, story };
         menu.containers[(int)ContainerTab.Collection] = container;
         return container;
     }
 
-    internal static List<InvenGoods> Inventory()
+    public static List<InvenGoods> Inventory()
     {
         return new List<InvenGoods>
         {
@@ -150,7 +154,7 @@ public static partial class Program
         return a;
     }
 
-    internal static LobbyQuestItem QuestRow(GameObject go)
+    public static LobbyQuestItem QuestRow(GameObject go)
     {
         Add<UILabel>(go, "TitleLabel");
         Sprite<UISprite>(go, "ConfirmButton", "Button");
@@ -163,13 +167,13 @@ public static partial class Program
         return go.AddComponent<LobbyQuestItem>();
     }
 
-    internal static LobbyQuestManager BuildQuestManager(GameObject root)
+    public static LobbyQuestManager BuildQuestManager(GameObject root)
     {
         Add<LobbyUIManager>(root, "Lobby").loading = Host.Node(root, "Lobby/Loading");
         return Add<LobbyQuestManager>(root, "Lobby");
     }
 
-    internal static EventView BuildEventPopup(GameObject root)
+    public static EventView BuildEventPopup(GameObject root)
     {
         BuildQuestManager(root);
         Add<UIPanel>(root, "BigPopup");
@@ -228,7 +232,7 @@ public static partial class Program
     }
 
     /// Attendance records of the login: two check-ins made just now, the second on its final day.
-    internal static List<AttendanceEventRecord> Records()
+    public static List<AttendanceEventRecord> Records()
     {
         return new List<AttendanceEventRecord>
         {
