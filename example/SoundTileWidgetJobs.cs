@@ -12,6 +12,7 @@ public static partial class Program
     public static void SoundTileWidgetJobs()
     {
         SoundJob();
+        ItemTiles();
     }
 
     /// Job 12: the lobby's sound player reached as the scripts reach it (SoundManager.Instance.GetFx()).
@@ -74,5 +75,98 @@ public static partial class Program
     public static string Sounds()
     {
         return string.Join(", ", RuntimeManager.Playing.Select(s => string.Format("{0} @{1:0.#}s x{2:0.##}", s.path, s.timelinePosition / 1000f, s.volume)));
+    }
+
+    /// Job 13: the item view's tiles: one high-rank item and its material tree, grayed where not held.
+    public static void ItemTiles()
+    {
+        Engine.Reset();
+        GameServer.Reset();
+        LobbyItemView view = BuildItemView(Host.Node(null, "UI Root"));
+        Engine.Step();
+        BigPopupControl.inst.ShowBigPopup<LobbyItemView>();
+        Engine.Run(0.5f);
+        HighRankInfo high = view.GetComponentInChildren<HighRankInfo>();
+        ItemSetObj[] tree = view.GetComponentsInChildren<ItemSetObj>();
+        ItemData[] items = ItemDatas();
+        high.SetupName(1);
+        high.SetupInfo(items[0]);
+        for (int i = 0; i < tree.Length; i++)
+        {
+            tree[i].SetupInfo(items[i + 1]);
+            // Materials the player does not hold yet are shown gray.
+            tree[i].SetGray(i == 1);
+        }
+        // Not to be made while a material is missing.
+        high.SetGray(true);
+        Host.Show("Item tiles: filled", view.gameObject);
+        Console.WriteLine("== Item tiles: colours: high-rank icon {2}, icons {0}, points {1}",
+            string.Join(" ", tree.Select(t => t.transform.Find("Tx_Icon").GetComponent<UITexture>().color.r)),
+            string.Join(" ", tree.Select(t => t.transform.Find("Label_Point").GetComponent<UILabel>().color.r)),
+            high.transform.Find("Tx_Icon").GetComponent<UITexture>().color.r);
+
+        // The tile's own OnClick takes the button's property, so the click goes through the UIButton.
+        Click(view.gameObject, "HighRankItem_1");
+        Console.WriteLine("== Item tiles: high-rank click: view selected {0}", view.selectedItem.code);
+        Click(view.gameObject, "Tree/Item_1");
+        Console.WriteLine("== Item tiles: tile click: view tree {0} #{1}", view.treeItem, view.treeIndex);
+        Click(view.gameObject, "Tree/Item_0/Btn_More");
+        Console.WriteLine("== Item tiles: more click: view low item #{0}", view.lowItemIndex);
+        tree[1].SetGray(false);
+        high.ClearItem();
+        Console.WriteLine("== Item tiles: held again: name \"{0}\", icon {1}; high-rank cleared: icon {2}",
+            tree[1].transform.Find("Label_Name").GetComponent<UILabel>().text, tree[1].transform.Find("Tx_Icon").GetComponent<UITexture>().color.r,
+            high.transform.Find("Tx_Icon").GetComponent<UITexture>().mainTexture == null);
+    }
+
+    public static ItemData[] ItemDatas()
+    {
+        ItemData[] items =
+        {
+            new ItemData { code = Item.QUEEN_OF_HEART, name = "하트의 여왕", grade = ItemGrade.LEGEND, completePoint = 1250 },
+            new ItemData { code = Item.SILENCER, name = "소음기", grade = ItemGrade.RARE, completePoint = 300, initialBundleQty = 1 },
+            new ItemData { code = Item.NAIL, name = "못", grade = ItemGrade.COMMON, completePoint = 20, initialBundleQty = 5 },
+        };
+        foreach (ItemData item in items)
+            Resources.Register("Textures/Item/" + item.code, new Texture2D(64, 64) { name = "Item_" + item.code });
+        return items;
+    }
+
+    /// The big popup holding the item view with its high-rank tile and two material tiles, each a button.
+    public static LobbyItemView BuildItemView(GameObject root)
+    {
+        Host.Add<UIPanel>(root, "BigPopup");
+        Host.Add<BigPopupControl>(root, "BigPopup").closeButton = Host.Node(root, "BigPopup/Close");
+        GameObject go = Host.Node(root, "BigPopup/ItemView");
+        go.SetActive(false);
+        LobbyItemView view = go.AddComponent<LobbyItemView>();
+        GameObject high = Host.Node(go, "HighRankItem");
+        ItemTile(high);
+        Button(high.AddComponent<HighRankInfo>(), "OnClickHighRankItem", high, null);
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject tile = Host.Node(go, "Tree/Item_" + i);
+            ItemTile(tile);
+            Host.Add<UISprite>(tile, "Spr_BG").spriteName = "ItemSlot";
+            Host.Add<UILabel>(tile, "Spr_MakeCount/Label_MakeCount");
+            ItemSetObj set = tile.AddComponent<ItemSetObj>();
+            Button(set, "OnClick", tile, "Tree");
+            tile.GetComponent<ButtonProperty>().optionNumber = i;
+            Button(set, "OnClickMore", Host.Node(tile, "Btn_More"), "More");
+            Host.Node(tile, "Btn_More").GetComponent<ButtonProperty>().optionNumber = i;
+        }
+        return view;
+    }
+
+    public static void Click(GameObject root, string path)
+    {
+        root.transform.Find(path).GetComponent<UIButton>().OnClick();
+    }
+
+    private static void ItemTile(GameObject tile)
+    {
+        Host.Add<UITexture>(tile, "Tx_Icon").material = new Material(Shader.Find("Unlit/Transparent Colored"));
+        Host.Add<UILabel>(tile, "Label_Name");
+        Host.Add<UILabel>(tile, "Label_Point");
     }
 }

@@ -68,4 +68,36 @@ public class SoundTileWidgetTests
         fx.PlaySoundFX(SoundFXType.UI_BTN);
         Assert.Equal(new[] { "event:/AMB/Lobby@0", "event:/SFX/UI@0" }, Playing());
     }
+
+    [Fact]
+    public void ItemTilesShowItemsGrayMissingOnesAndPassClicksToTheItemView()
+    {
+        Engine.Reset();
+        GameServer.Reset();
+        LobbyItemView view = Program.BuildItemView(Host.Node(null, "UI Root"));
+        Engine.Step();
+        BigPopupControl.inst.ShowBigPopup<LobbyItemView>();
+        Engine.Run(0.5f);
+        HighRankInfo high = view.GetComponentInChildren<HighRankInfo>();
+        ItemSetObj[] tree = view.GetComponentsInChildren<ItemSetObj>();
+        ItemData[] items = Program.ItemDatas();
+        high.SetupInfo(items[0]);
+        tree[0].SetupInfo(items[1]);
+        tree[1].SetupInfo(items[2]);
+        tree[1].SetGray(true);
+        Assert.Equal("[ffb400]하트의 여왕[-]", high.transform.Find("Label_Name").GetComponent<UILabel>().text);
+        Assert.Equal("1,250", high.transform.Find("Label_Point").GetComponent<UILabel>().text);
+        Assert.Equal("Item_SILENCER", tree[0].transform.Find("Tx_Icon").GetComponent<UITexture>().mainTexture.name);
+        Assert.Equal("5개", tree[1].transform.Find("Spr_MakeCount/Label_MakeCount").GetComponent<UILabel>().text);
+        Assert.Equal("[808080]못", tree[1].transform.Find("Label_Name").GetComponent<UILabel>().text);
+        Assert.Equal(GlobalConfig.color_Quater, tree[1].transform.Find("Label_Point").GetComponent<UILabel>().color);
+        tree[1].SetGray(false);
+        Assert.Equal(GlobalConfig.color_Full, tree[1].transform.Find("Tx_Icon").GetComponent<UITexture>().color);
+
+        Program.Click(view.gameObject, "HighRankItem");
+        Program.Click(view.gameObject, "Tree/Item_1");
+        Program.Click(view.gameObject, "Tree/Item_1/Btn_More");
+        Assert.Same(items[0], view.selectedItem);
+        Assert.Equal(("Tree", 1, 1), (view.treeItem, view.treeIndex, view.lowItemIndex));
+    }
 }
