@@ -13,6 +13,7 @@ public static partial class Program
     {
         SoundJob();
         ItemTiles();
+        SmallWidgets();
     }
 
     /// Job 12: the lobby's sound player reached as the scripts reach it (SoundManager.Instance.GetFx()).
@@ -168,5 +169,128 @@ public static partial class Program
         Host.Add<UITexture>(tile, "Tx_Icon").material = new Material(Shader.Find("Unlit/Transparent Colored"));
         Host.Add<UILabel>(tile, "Label_Name");
         Host.Add<UILabel>(tile, "Label_Point");
+    }
+
+    /// Job 14: the small lobby widgets, each given its data as the lobby gives it, and clicked.
+    public static void SmallWidgets()
+    {
+        Engine.Reset();
+        GameServer.Reset();
+        GameObject root = Host.Node(null, "UI Root");
+        Lobby.inst.user.Update(new PlayUser { userNum = GameServer.user.userNum, nickname = GameServer.user.nickname,
+            potential = new Potential { name = "강철 심장", desc = "체력이 10% 증가합니다." } });
+        LobbyItemGroup group = BuildItemGroup(root);
+        Console.WriteLine("== Widgets: item group: {0} cards at x {1}, size {2}", group.Count,
+            string.Join(" ", group.GetItems().Select(i => i.transform.localPosition.x)), group.GetSize());
+        group.GetItems()[1].gameObject.SetActive(true);
+        group.gameObject.SetActive(false);
+        Console.WriteLine("== Widgets: item group disabled: cards shown {0}", group.GetItems().Count(i => i.gameObject.activeSelf));
+
+        LobbyRecordButton record = BuildRecordButton(root);
+        int opened = 0;
+        record.CreateRecordButton(false, true, "첫 승리", new EventDelegate(() => opened++));
+        Click(root, "Record");
+        Host.Show("Widgets: record (incomplete, new)", record.gameObject);
+        Console.WriteLine("== Widgets: record: size {0}x{1}, click while incomplete opened {2}", record.widget.width, record.widget.height, opened);
+        record.EnableButton();
+        Click(root, "Record");
+        record.Check();
+        Console.WriteLine("== Widgets: record enabled: click opened {0}, new mark {1}", opened, record.newIcon.activeSelf);
+        record.DisableButton();
+        Console.WriteLine("== Widgets: record disabled: active {0}, label \"{1}\"", record.gameObject.activeSelf, record.label.text);
+
+        LobbyRoomCharacter room = BuildRoomCharacter(root);
+        MonoBehaviourInstance<Lobby_Product_Manager>.inst.UpdateAllProduct(res => { });
+        Engine.Step();
+        Lobby.inst.lobby.UpdateEnterCharacter(GameServer.characters[0]);
+        room.Show(true);
+        Console.WriteLine("== Widgets: room character: skin {0}, Live2D {1}, tint {2}, shown {3}", room.characterRenderer.skinCode,
+            room.characterRenderer.isLive2D, room.characterRenderer.GetComponent<UITexture>().color.r, room.widget.gameObject.activeSelf);
+        GameServer.characters[1].characterStatus = CharacterStatus.DEAD;
+        Lobby.inst.lobby.UpdateEnterCharacter(GameServer.characters[1]);
+        room.Show(false);
+        room.Show(true);
+        Console.WriteLine("== Widgets: room character (dead): skin {0}, Live2D {1}, tint {2}, shown {3}", room.characterRenderer.skinCode,
+            room.characterRenderer.isLive2D, room.characterRenderer.GetComponent<UITexture>().color.r, room.widget.gameObject.activeSelf);
+
+        Lobby_SkinName_Anim anim = BuildSkinName(root);
+        anim.skinName_Label.text = "한여름 밤의 바닷가 수영복";
+        anim.skinName_Label.width = 200;
+        anim.Init();
+        Engine.Run(0.55f);
+        Console.WriteLine("== Widgets: skin name: from {0} to {1}, {2:0.#}s, x after 0.55 s {3:0.#}", anim.from.localPosition.x, anim.to.localPosition.x,
+            anim.GetComponent<TweenTransform>().duration, anim.transform.localPosition.x);
+        anim.Init_Observer();
+        Console.WriteLine("== Widgets: skin name (observer): from {0}, {1:0.#}s", anim.from.localPosition.x, anim.GetComponent<TweenTransform>().duration);
+
+        GameObject tip = Host.Node(root, "PotentialToolTip");
+        tip.SetActive(false);
+        Lobby_WaitRoom_PotentialToolTip toolTip = tip.AddComponent<Lobby_WaitRoom_PotentialToolTip>();
+        toolTip.tipName = Host.Add<UILabel>(tip, "Label_Name");
+        toolTip.desc = Host.Add<UILabel>(tip, "Label_Desc");
+        tip.SetActive(true);
+        Host.Show("Widgets: potential tooltip", tip);
+
+        LobbyTopInfo top = new LobbyTopInfo();
+        top.set("시즌 1 랭킹", true);
+        Console.WriteLine("== Widgets: top info \"{0}\" tag {1}", top.String_top, top.Use_tag);
+    }
+
+    /// A row of three cards: one already in the hierarchy, the rest from the card prefab.
+    public static LobbyItemGroup BuildItemGroup(GameObject root)
+    {
+        GameObject card = GameObject.CreateAsset("LobbyItemCard");
+        card.AddComponent<UISprite>().SetDimensions(200, 280);
+        card.AddComponent<LobbyItem>();
+        Resources.Register("PoolPrefab/LobbyPrefab/LobbyItemCard", card);
+        GameObject go = Host.Node(root, "ItemGroup");
+        go.SetActive(false);
+        Host.Add<UISprite>(go, "Card_0").SetDimensions(200, 280);
+        Host.Add<LobbyItem>(go, "Card_0");
+        LobbyItemGroup group = go.AddComponent<LobbyItemGroup>();
+        group.itemCount = 3;
+        go.SetActive(true);
+        return group;
+    }
+
+    public static LobbyRecordButton BuildRecordButton(GameObject root)
+    {
+        GameObject go = Host.Node(root, "Record");
+        LobbyRecordButton record = go.AddComponent<LobbyRecordButton>();
+        record.widget = Host.Add<UISprite>(go, "");
+        record.widget.GetComponent<UISprite>().spriteName = "RecordButton";
+        record.label = Host.Add<UILabel>(go, "Label");
+        record.newIcon = Host.Add<UISprite>(go, "New").gameObject;
+        record.newIcon.GetComponent<UISprite>().spriteName = "Icon_New";
+        record.button = go.AddComponent<ArchTweenButton>();
+        return record;
+    }
+
+    public static LobbyRoomCharacter BuildRoomCharacter(GameObject root)
+    {
+        Host.Add<Lobby_Product_Manager>(root, "ProductManager");
+        GameObject go = Host.Node(root, "RoomCharacter");
+        LobbyRoomCharacter room = go.AddComponent<LobbyRoomCharacter>();
+        room.widget = Host.Add<UIPanel>(go, "Panel");
+        Host.Add<UITexture>(go, "Panel/Character");
+        room.characterRenderer = Host.Add<SkinRenderer>(go, "Panel/Character");
+        room.widget.gameObject.SetActive(false);
+        return room;
+    }
+
+    /// The sliding skin name: a ping-pong transform tween between the from and to points.
+    public static Lobby_SkinName_Anim BuildSkinName(GameObject root)
+    {
+        GameObject slot = Host.Node(root, "SkinName");
+        GameObject go = Host.Node(slot, "Slide");
+        Lobby_SkinName_Anim anim = go.AddComponent<Lobby_SkinName_Anim>();
+        anim.skinName_Label = Host.Add<UILabel>(go, "Label");
+        anim.from = Host.Node(slot, "From").transform;
+        anim.to = Host.Node(slot, "To").transform;
+        TweenTransform tween = go.AddComponent<TweenTransform>();
+        tween.style = UITweener.Style.PingPong;
+        tween.from = anim.from;
+        tween.to = anim.to;
+        return anim;
     }
 }

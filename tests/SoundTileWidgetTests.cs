@@ -100,4 +100,50 @@ public class SoundTileWidgetTests
         Assert.Same(items[0], view.selectedItem);
         Assert.Equal(("Tree", 1, 1), (view.treeItem, view.treeIndex, view.lowItemIndex));
     }
+
+    [Fact]
+    public void SmallWidgetsShowTheirDataAndAnswerClicks()
+    {
+        Engine.Reset();
+        GameServer.Reset();
+        GameObject root = Host.Node(null, "UI Root");
+        LobbyItemGroup group = Program.BuildItemGroup(root);
+        Assert.Equal(new[] { 110f, 320f, 530f }, group.GetItems().Select(i => i.transform.localPosition.x).ToArray());
+        Assert.Equal(new Vector2(640, 280), group.GetSize());
+
+        LobbyRecordButton record = Program.BuildRecordButton(root);
+        int opened = 0;
+        record.CreateRecordButton(false, true, "첫 승리", new EventDelegate(() => opened++));
+        Program.Click(root, "Record");
+        Assert.Equal(0, opened);
+        record.EnableButton();
+        Program.Click(root, "Record");
+        record.Check();
+        Assert.Equal((1, false), (opened, record.newIcon.activeSelf));
+
+        LobbyRoomCharacter room = Program.BuildRoomCharacter(root);
+        MonoBehaviourInstance<Lobby_Product_Manager>.inst.UpdateAllProduct(res => { });
+        Engine.Step();
+        Lobby.inst.lobby.UpdateEnterCharacter(GameServer.characters[0]);
+        room.Show(true);
+        Assert.Equal((101, true, 1f), (room.characterRenderer.skinCode, room.characterRenderer.isLive2D, room.characterRenderer.GetComponent<UITexture>().color.r));
+        GameServer.characters[0].characterStatus = CharacterStatus.DEAD;
+        room.Show(true);
+        Assert.Equal(0.5f, room.characterRenderer.GetComponent<UITexture>().color.r);
+
+        Lobby_SkinName_Anim anim = Program.BuildSkinName(root);
+        anim.skinName_Label.width = 200;
+        anim.Init();
+        Assert.Equal((22f, -22f), (anim.from.localPosition.x, anim.to.localPosition.x));
+        Assert.Equal(2.2f, anim.GetComponent<TweenTransform>().duration, 3);
+
+        Lobby.inst.user.Update(new PlayUser { potential = new Potential { name = "강철 심장", desc = "체력 증가" } });
+        GameObject tip = Host.Node(root, "Tip");
+        tip.SetActive(false);
+        Lobby_WaitRoom_PotentialToolTip toolTip = tip.AddComponent<Lobby_WaitRoom_PotentialToolTip>();
+        toolTip.tipName = Host.Add<UILabel>(tip, "Name");
+        toolTip.desc = Host.Add<UILabel>(tip, "Desc");
+        tip.SetActive(true);
+        Assert.Equal(("강철 심장", "체력 증가"), (toolTip.tipName.text, toolTip.desc.text));
+    }
 }
