@@ -17,7 +17,6 @@ public class BearPointCard : MonoBehaviour
     protected virtual void Awake()
     {
         cardState = CardState.Front;
-        UpdateCardImage();
     }
 
     /// Animation event: the card shows its front (Ready clip).
