@@ -1,0 +1,37 @@
+using System.Linq;
+using BlackSurvival.Model;
+using Sw.Lobby.Localization;
+using UnityEngine;
+using Xunit;
+
+public class CharacterTests
+{
+    [Fact]
+    public void StatPopupShowsEachGradesStatsSortedMasteryAndOpensTheWikiOnlyPastItsChecks()
+    {
+        Engine.Reset();
+        GameServer.Reset();
+        PopUpControl.inst.opened.Clear();
+        CharacterStatView view = Program.BuildCharacterStat(Host.Node(null, "UI Root"));
+        Engine.Step();
+        BigPopupControl.inst.ShowBigPopup<CharacterStatView>();
+        view.SetCharacterData(GameDB.character.Find(2), CharacterGrade.THREE_STAR);
+        string Label(string path) => view.transform.Find(path).GetComponent<UILabel>().text;
+        Assert.Equal("30\n\n\n18\n\n\n460\n\n\n300", Label("Stat/LowValues"));
+        Program.Tap(view.gameObject, "Tabs/FIVE_STAR");
+        Assert.Equal("50\n\n\n32\n\n\n730\n\n\n480", Label("Stat/HighValues"));
+        Assert.Equal(new[] { "BLADE 3 +1", "STAB 2", "PUNCH 1" }, view.GetComponentsInChildren<MasteryItem>().Take(3).Select(m => m.transform.Find("Label").GetComponent<UILabel>().text));
+        Assert.StartsWith("Mira", Label("Desc/Label"));
+
+        LocalizationDB.language = SupportLanguage.Japanese;
+        Program.Tap(view.gameObject, "Desc/WikiButton");
+        LocalizationDB.language = SupportLanguage.Korean;
+        Lobby_WaitingMatch.inst.isWaiting = true;
+        Program.Tap(view.gameObject, "Desc/WikiButton");
+        Lobby_WaitingMatch.inst.isWaiting = false;
+        Assert.Equal(new[] { "준비중입니다", "매칭 대기 중에는 이용할 수 없습니다." }, PopUpControl.inst.opened.Select(p => p.text));
+        Assert.Null(Application.LastOpenedURL);
+        Program.Tap(view.gameObject, "Desc/WikiButton");
+        Assert.Equal("https://example.org/wiki/character/2", Application.LastOpenedURL);
+    }
+}
