@@ -34,4 +34,29 @@ public class CharacterTests
         Program.Tap(view.gameObject, "Desc/WikiButton");
         Assert.Equal("https://example.org/wiki/character/2", Application.LastOpenedURL);
     }
+
+    [Fact]
+    public void RosterSortsFiltersByWeaponAndACardOpensThatCharactersDetailWithItsVoice()
+    {
+        Engine.Reset();
+        GameServer.Reset();
+        FMODUnity.RuntimeManager.Reset();
+        CharacterContainerView container = Program.BuildRoster(Host.Node(null, "UI Root"));
+        Engine.Step();
+        Lobby_MainMenu.inst.ShowContainer(ContainerTab.Character, (int)WeaponType.NONE);
+        Engine.Run(0.5f);
+        string[] Names() => container.GetComponentsInChildren<Lobby250Item>().Select(c => c.bottom.secondLabel.text).ToArray();
+        Assert.Equal(new[] { "Kaito", "Dorian", "Mira", "Sela", "Brann" }, Names());
+        Assert.Equal("30%", container.GetComponentsInChildren<Lobby250Item>()[3].top.tag_label.text);
+        Program.Tap(container.gameObject, "Tab/BLADE");
+        Assert.Equal(new[] { "Mira" }, Names());
+
+        container.GetComponentsInChildren<Lobby250Item>()[0].uiButton.OnClick();
+        Engine.Run(0.5f);
+        Assert.False(Lobby_MainMenu.inst.IsOpened());
+        Assert.False(container.gameObject.activeSelf);
+        Assert.True(LobbyCharacterDetail.inst.IsOpened());
+        Assert.Equal("Mira", LobbyCharacterDetail.inst.nameLabel.text);
+        Assert.Contains(FMODUnity.RuntimeManager.Playing, s => s.path == "event:/VOICE/Character_2/SELECT");
+    }
 }
