@@ -14,6 +14,7 @@ public static partial class Program
     {
         CharacterStat();
         Roster();
+        Promotion();
     }
 
     /// A button calling target.method with the ButtonProperty carrying number.
@@ -207,5 +208,80 @@ public static partial class Program
         Engine.Run(0.5f);
         Console.WriteLine("== Roster: card 2 clicked: main menu opened {0}, roster shown {1}, detail opened {2} on \"{3}\", playing [{4}]",
             Lobby_MainMenu.inst.IsOpened(), container.gameObject.activeSelf, LobbyCharacterDetail.inst.IsOpened(), LobbyCharacterDetail.inst.nameLabel.text, Sounds());
+    }
+
+    /// Job 8: the promotion panel as the scene holds it: result labels, the hanging frame with the
+    /// character's name, profile, five grade stars and the rating shine, the wing and the confirm button.
+    public static LobbyPromotionAni BuildPromotion(GameObject root)
+    {
+        Add<UIPanel>(root, "CharacterDetail");
+        Add<LobbyCharacterDetail>(root, "CharacterDetail").nameLabel = Add<UILabel>(root, "CharacterDetail/Name");
+        GameObject p = Host.Node(root, "Promotion");
+        p.SetActive(false);
+        Add<UIPanel>(p, "");
+        Add<UILabel>(p, "Panel/Result");
+        Add<UILabel>(p, "Panel/ResultFail");
+        Sprite<UISprite>(p, "Panel/Subject/SubjectLope", "Lope");
+        Sprite<UISprite>(p, "Panel/Subject/SubjectLope/SubjectClip", "Clip");
+        Sprite<UISprite>(p, "Panel/Subject/SubjectWhiteEffect", "WhiteEffect");
+        Sprite<UISprite>(p, "Panel/Subject/SubjectFame", "Frame");
+        Add<UITexture>(p, "Panel/Subject/SubjectFame/Profile");
+        Add<UISprite>(p, "Panel/Subject/SubjectFame/GradeEffect");
+        Add<UILabel>(p, "Panel/Subject/SubjectFame/Name");
+        for (int i = 0; i < 5; i++)
+            Sprite<UISprite>(p, "Panel/Subject/SubjectFame/Grade/Star" + i, "Star");
+        Sprite<UISprite>(p, "Panel/ConfirmButton", "Button");
+        LobbyPromotionAni ani = p.AddComponent<LobbyPromotionAni>();
+        ani.wing = Sprite<UISprite>(p, "Panel/Subject/Wing", "Wing").gameObject;
+        Button(ani, "OnClickButton", Host.Node(p, "Panel/ConfirmButton"), "Confirm");
+        foreach (int skin in new[] { 101, 201 })
+            Resources.Register("Character/Profile/" + skin, new Texture2D(128, 128) { name = "profile " + skin });
+        return ani;
+    }
+
+    /// What the promotion panel shows now: labels, stars with their sizes, shine, wing, confirm button, frame height.
+    public static string PromotionState(LobbyPromotionAni ani)
+    {
+        Func<string, GameObject> at = (path) => ani.transform.Find("Panel/" + path).gameObject;
+        Func<string, string> label = (path) => at(path).activeSelf ? at(path).GetComponent<UILabel>().text : "-";
+        Transform stars = at("Subject/SubjectFame/Grade").transform;
+        return string.Format("opened {0}, busy {1}; result \"{2}\" \"{3}\"; frame {4} \"{5}\" at y {6:0}; stars [{7}]; shine {8}; wing {9}; confirm {10}",
+            ani.IsOpened(), ani.IsDoingAction, label("Result"), label("ResultFail"), at("Subject/SubjectFame").activeSelf ? "shown" : "hidden", label("Subject/SubjectFame/Name"),
+            at("Subject").transform.localPosition.y,
+            string.Join(" ", Enumerable.Range(0, stars.childCount).Select(i => stars.GetChild(i)).Where(t => t.gameObject.activeSelf).Select(t => t.GetComponent<UISprite>().width)),
+            at("Subject/SubjectFame/GradeEffect").activeSelf ? at("Subject/SubjectFame/GradeEffect").GetComponent<UISprite>().spriteName : "off",
+            ani.wing.activeSelf ? "on" : "off", at("ConfirmButton").activeSelf ? "shown" : "hidden");
+    }
+
+    static void Promotion()
+    {
+        Engine.Reset();
+        GameServer.Reset();
+        RuntimeManager.Reset();
+        GameObject root = Host.Node(null, "UI Root");
+        LobbyPromotionAni ani = BuildPromotion(root);
+        Engine.Step();
+        Lobby.inst.lobby.UpdateEnterCharacter(GameServer.characters[0]);
+
+        // The character detail's promotion answer: Dorian went from THREE_STAR to FOUR_STAR.
+        Character promoted = new Character { characterNum = 1, characterClass = 1, characterGrade = CharacterGrade.FOUR_STAR, characterPurchaseType = CharacterPurchaseType.ETERNAL, activeCharacterSkinType = 101 };
+        ani.SetAni(true, promoted, CharacterGrade.FOUR_STAR, CharacterGrade.THREE_STAR);
+        foreach (float t in new[] { 0.2f, 2.0f, 1.5f, 1.3f, 1.0f, 1.0f, 3.0f })
+        {
+            Engine.Run(t);
+            Console.WriteLine("== Promotion success, {0:0.0} s: {1}", Time.time, PromotionState(ani));
+        }
+        Console.WriteLine("== Promotion success closed: lobby's character {0} at {1}, detail on class {2} \"{3}\"; sounds so far [{4}]",
+            Lobby.inst.lobby.EnterCharacter.CharData.Name, Lobby.inst.lobby.EnterCharacter.characterGrade, LobbyCharacterDetail.inst.selectedCharacterClass,
+            LobbyCharacterDetail.inst.nameLabel.text, string.Join(", ", RuntimeManager.Started.Select(x => x.path)));
+
+        Character mira = GameServer.characters[1];
+        ani.SetAni(false, mira, CharacterGrade.THREE_STAR, CharacterGrade.TWO_STAR);
+        Engine.Run(3f);
+        Console.WriteLine("== Promotion fail, 3 s: {0}", PromotionState(ani));
+        Tap(ani.gameObject, "Panel/ConfirmButton");
+        Engine.Run(0.5f);
+        Console.WriteLine("== Promotion fail, Confirm: {0}; lobby's character still {1}, detail on class {2} \"{3}\"", PromotionState(ani),
+            Lobby.inst.lobby.EnterCharacter.CharData.Name, LobbyCharacterDetail.inst.selectedCharacterClass, LobbyCharacterDetail.inst.nameLabel.text);
     }
 }

@@ -59,4 +59,36 @@ public class CharacterTests
         Assert.Equal("Mira", LobbyCharacterDetail.inst.nameLabel.text);
         Assert.Contains(FMODUnity.RuntimeManager.Playing, s => s.path == "event:/VOICE/Character_2/SELECT");
     }
+
+    [Fact]
+    public void PromotionSuccessAndFailShowTheirResultAndClosingUpdatesTheLobbyAndDetail()
+    {
+        Engine.Reset();
+        GameServer.Reset();
+        LobbyPromotionAni ani = Program.BuildPromotion(Host.Node(null, "UI Root"));
+        Engine.Step();
+        Lobby.inst.lobby.UpdateEnterCharacter(GameServer.characters[0]);
+        UILabel Label(string path) => ani.transform.Find("Panel/" + path).GetComponent<UILabel>();
+        Character promoted = new Character { characterNum = 1, characterClass = 1, characterGrade = CharacterGrade.FOUR_STAR, activeCharacterSkinType = 101 };
+        ani.SetAni(true, promoted, CharacterGrade.FOUR_STAR, CharacterGrade.THREE_STAR);
+        Engine.Run(4f);
+        Assert.True(Label("Result").gameObject.activeSelf);
+        Assert.Equal("승급에 성공했습니다!", Label("Result").text);
+        Assert.Equal(4, ani.transform.Find("Panel/Subject/SubjectFame/Grade").GetComponentsInChildren<UISprite>().Length);
+        Engine.Run(7f);
+        Assert.False(ani.IsOpened());
+        Assert.False(ani.IsDoingAction);
+        Assert.Same(promoted, Lobby.inst.lobby.EnterCharacter);
+        Assert.Equal("Dorian", LobbyCharacterDetail.inst.nameLabel.text);
+
+        ani.SetAni(false, GameServer.characters[1], CharacterGrade.THREE_STAR, CharacterGrade.TWO_STAR);
+        Engine.Run(3f);
+        Assert.Equal("승급에 실패했습니다.", Label("Result").text);
+        Assert.Equal("(친밀도 상승)", Label("ResultFail").text);
+        Program.Tap(ani.gameObject, "Panel/ConfirmButton");
+        Engine.Run(0.5f);
+        Assert.False(ani.IsOpened());
+        Assert.False(ani.IsDoingAction);
+        Assert.Equal(2, LobbyCharacterDetail.inst.selectedCharacterClass);
+    }
 }

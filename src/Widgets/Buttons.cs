@@ -115,8 +115,10 @@ public static class EffectControl
         return tween;
     }
 
+    /// Shows the object and fades it from one alpha to another.
     public static TweenAlpha Play_Alpha_From_To(GameObject go, float duration, float from, float to)
     {
+        go.SetActive(true);
         TweenAlpha tween = TweenAlpha.Begin(go, duration, to);
         tween.from = from;
         tween.value = from;
