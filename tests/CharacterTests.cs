@@ -36,6 +36,30 @@ public class CharacterTests
     }
 
     [Fact]
+    public void StatPopupRefusesAnEmptyAddressClearsOnAnUnknownGradeAndIgnoresTabsAfterClosing()
+    {
+        Engine.Reset();
+        GameServer.Reset();
+        PopUpControl.inst.opened.Clear();
+        CharacterStatView view = Program.BuildCharacterStat(Host.Node(null, "UI Root"));
+        Engine.Step();
+        BigPopupControl.inst.ShowBigPopup<CharacterStatView>();
+        view.SetCharacterData(GameDB.character.Find(5), CharacterGrade.ONE_STAR);
+        UILabel low = view.transform.Find("Stat/LowValues").GetComponent<UILabel>();
+        Program.Tap(view.gameObject, "Desc/WikiButton");
+        Assert.Null(Application.LastOpenedURL);
+        Assert.StartsWith("URL이 존재하지 않거나", PopUpControl.inst.opened.Single().text);
+
+        view.OnGradeChange(new GameObject().AddComponent<ButtonProperty>());
+        Assert.Equal("", low.text);
+        Program.Tap(view.gameObject, "Tabs/TWO_STAR");
+        BigPopupControl.inst.OnClickClose();
+        Engine.Run(0.5f);
+        view.OnGradeChange(view.transform.Find("Tabs/FIVE_STAR").GetComponent<ButtonProperty>());
+        Assert.Equal("29\n\n\n15\n\n\n460\n\n\n290", low.text);
+    }
+
+    [Fact]
     public void RosterSortsFiltersByWeaponAndACardOpensThatCharactersDetailWithItsVoice()
     {
         Engine.Reset();
