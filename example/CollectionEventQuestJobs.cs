@@ -173,6 +173,24 @@ public static partial class Program
         return Add<LobbyQuestManager>(root, "Lobby");
     }
 
+    /// The claim button label of each row the quest panel shows.
+    public static string QuestRows(Lobby_Quest panel)
+    {
+        return string.Join(",", panel.items.Where(r => r.gameObject.activeSelf).Select(r => r.transform.Find("ConfirmButtonLabel").GetComponent<UILabel>().text));
+    }
+
+    /// The quest panel as the scene holds it: its rows are set before it wakes.
+    public static Lobby_Quest BuildQuestPanel(GameObject root)
+    {
+        GameObject quest = Host.Node(root, "Quest");
+        quest.SetActive(false);
+        Add<UIPanel>(quest, "");
+        Lobby_Quest panel = Add<Lobby_Quest>(quest, "");
+        panel.items = Enumerable.Range(0, 5).Select(i => QuestRow(Host.Node(quest, "Items/Row" + i))).ToArray();
+        quest.SetActive(true);
+        return panel;
+    }
+
     public static EventView BuildEventPopup(GameObject root)
     {
         BuildQuestManager(root);
@@ -310,25 +328,14 @@ public static partial class Program
         GoodsArt();
         GameObject root = Host.Node(null, "UI Root");
         LobbyQuestManager qm = BuildQuestManager(root);
-        Add<UIPanel>(root, "Quest");
-        Lobby_Quest panel = Add<Lobby_Quest>(root, "Quest");
-        panel.items = Enumerable.Range(0, 5).Select(i => QuestRow(Host.Node(root, "Quest/Items/Row" + i))).ToArray();
+        Lobby_Quest panel = BuildQuestPanel(root);
         Engine.Step();
         qm.OnGetRewards += (expired, goods) => Console.WriteLine("   reward (expired {0}): {1}", expired, goods.GetNameWithAmount());
-        qm.OnUpdateQuest += () =>
-        {
-            for (int i = 0; i < panel.items.Length; i++)
-            {
-                panel.items[i].gameObject.SetActive(i < qm.questProgresses.Count);
-                if (i < qm.questProgresses.Count)
-                    panel.items[i].update(qm.questProgresses[i]);
-            }
-        };
-        Action<string> state = (when) => Console.WriteLine("== Quests {0}: quests [{1}], gem [{2}], refresh required {3}, daily {4}/{5} complete {6}, weekly {7}/{8}, gem event on {9}",
+        Action<string> state = (when) => Console.WriteLine("== Quests {0}: quests [{1}], gem [{2}], refresh required {3}, daily {4}/{5} complete {6}, weekly {7}/{8}, gem event on {9}, panel rows [{10}]",
             when, qm.questProgresses == null ? "" : string.Join(",", qm.questProgresses.Select(q => q.questId + (q.rewarded ? "R" : q.cleared ? "C" : ""))),
             qm.gemEventProgress == null ? "" : string.Join(",", qm.gemEventProgress.Select(q => q.questId + (q.rewarded ? "R" : q.cleared ? "C" : ""))),
             qm.isRefershRequired(), qm.completeQuestCount(QuestRenewalType.DAILY), qm.totalQuestCount(QuestRenewalType.DAILY), qm.questComplete(QuestRenewalType.DAILY),
-            qm.completeQuestCount(QuestRenewalType.WEEKLY), qm.totalQuestCount(QuestRenewalType.WEEKLY), qm.IsOnGemEvent());
+            qm.completeQuestCount(QuestRenewalType.WEEKLY), qm.totalQuestCount(QuestRenewalType.WEEKLY), qm.IsOnGemEvent(), QuestRows(panel));
         state("before loading");
         qm.Refresh(ok => Console.WriteLine("   Refresh: " + ok));
         qm.Refresh_GemEvent(ok => Console.WriteLine("   Refresh_GemEvent: " + ok));

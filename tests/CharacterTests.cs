@@ -33,6 +33,9 @@ public class CharacterTests
         Assert.Null(Application.LastOpenedURL);
         Program.Tap(view.gameObject, "Desc/WikiButton");
         Assert.Equal("https://example.org/wiki/character/2", Application.LastOpenedURL);
+        Host.Node(view.gameObject, "HostButton").AddComponent<UIButton>().onClick.Add(new EventDelegate(() => view.SetCharacterData(GameDB.character.Find(5), CharacterGrade.FIVE_STAR)));
+        Program.Tap(view.gameObject, "HostButton");
+        Assert.Equal("41\n\n\n24\n\n\n640\n\n\n410", Label("Stat/LowValues"));
     }
 
     [Fact]

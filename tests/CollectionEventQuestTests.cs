@@ -115,6 +115,7 @@ public class CollectionEventQuestTests
         Program.GoodsArt();
         GameObject root = Host.Node(null, "UI Root");
         LobbyQuestManager qm = Program.BuildQuestManager(root);
+        Lobby_Quest panel = Program.BuildQuestPanel(root);
         Engine.Step();
         qm.Refresh(ok => { });
         qm.Refresh_GemEvent(ok => { });
@@ -124,18 +125,20 @@ public class CollectionEventQuestTests
         Assert.Equal(new[] { 2, 3, 1, 1 }, new[] { qm.completeQuestCount(QuestRenewalType.DAILY), qm.totalQuestCount(QuestRenewalType.DAILY),
             qm.completeQuestCount(QuestRenewalType.WEEKLY), qm.totalQuestCount(QuestRenewalType.WEEKLY) });
 
-        LobbyQuestItem row = Program.QuestRow(Host.Node(root, "Row"));
-        Engine.Step();
-        row.update(qm.questProgresses[0]);
-        row.onButton();
-        row.onButton();
+        Assert.Equal("획득,미완료,획득,만료", Program.QuestRows(panel));
+        panel.items[0].onButton();
+        panel.items[0].onButton();
         Engine.Step();
         Assert.Equal("이미 보상을 받았습니다.", PopUpControl.inst.opened.Single().text);
+        Assert.Equal("미완료,획득,만료", Program.QuestRows(panel));
         qm.clearAll(QuestRenewalType.WEEKLY);
         qm.clear_GemEvent(qm.gemEventProgress[0]);
         Engine.Step();
         Assert.Equal("102,103R,201R", Ids(qm.questProgresses));
         Assert.Equal("302,301R", Ids(qm.gemEventProgress));
+        Assert.Equal("미완료,만료,완료", Program.QuestRows(panel));
+        qm.Refresh(GameServer.quests);
+        Assert.Equal("완료,미완료,완료,만료", Program.QuestRows(panel));
 
         QuestProgressBar bar = Host.Add<QuestProgressBar>(root, "Bar");
         Host.Add<UIProgressBar>(root, "Bar");

@@ -54,17 +54,20 @@ public class ArchTabButton : ArchTweenButton
 {
     public string groupName = "";
     public bool isPushed;
+    private bool isClicking;
 
     /// Pushes this tab (releasing the others of its group under the same parent) and runs its click;
-    /// inside a running click a push only selects, so a click handler that pushes tabs ends.
+    /// inside its own running click a push only selects, so a click handler that pushes tabs ends.
     public void PushButton()
     {
         Select();
-        if (UIButton.current != null)
+        if (isClicking || UIButton.current == Button)
             return;
+        UIButton previous = UIButton.current;
         UIButton.current = Button;
+        isClicking = true;
         try { EventDelegate.Execute(Button.onClick); }
-        finally { UIButton.current = null; }
+        finally { UIButton.current = previous; isClicking = false; }
     }
 
     /// A tapped tab is pushed as well; UIButton runs the click itself.
