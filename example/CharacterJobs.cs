@@ -80,9 +80,6 @@ public static partial class Program
         Console.WriteLine("== Character stat: FIVE_STAR tab: now {0}, max {1}", text("Stat/LowValues"), text("Stat/HighValues"));
         Tap(view.gameObject, "Tabs/ONE_STAR");
         Console.WriteLine("== Character stat: ONE_STAR tab: now {0}, max {1}", text("Stat/LowValues"), text("Stat/HighValues"));
-        Host.Node(root, "HostButton").AddComponent<UIButton>().onClick.Add(new EventDelegate(() => view.SetCharacterData(GameDB.character.Find(5), CharacterGrade.FIVE_STAR)));
-        Tap(root, "HostButton");
-        Console.WriteLine("== Character stat: Sela at FIVE_STAR from a button's click: now {0}, max {1}", text("Stat/LowValues"), text("Stat/HighValues"));
 
         LocalizationDB.language = SupportLanguage.Japanese;
         Tap(view.gameObject, "Desc/WikiButton");
@@ -94,6 +91,9 @@ public static partial class Program
         PopUpControl.inst.opened.Clear();
         Tap(view.gameObject, "Desc/WikiButton");
         Console.WriteLine("== Character stat: wiki button: opened {0}", Application.LastOpenedURL);
+        Host.Node(root, "HostButton").AddComponent<UIButton>().onClick.Add(new EventDelegate(() => view.SetCharacterData(GameDB.character.Find(5), CharacterGrade.FIVE_STAR)));
+        Tap(root, "HostButton");
+        Console.WriteLine("== Character stat: Kaito at FIVE_STAR from a button's click: now {0}, max {1}", text("Stat/LowValues"), text("Stat/HighValues"));
         view.SetCharacterData(GameDB.character.Find(5), CharacterGrade.ONE_STAR);
         Console.WriteLine("== Character stat: {0}: mastery {1}", text("Desc/Label"), string.Join(", ", view.GetComponentsInChildren<MasteryItem>().Select(m => m.transform.Find("Label").GetComponent<UILabel>().text)));
         Tap(view.gameObject, "Desc/WikiButton");
