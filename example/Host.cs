@@ -8,6 +8,17 @@ using UnityEngine;
 
 public static class Host
 {
+    /// Runs frames for that many seconds of wall-clock time, for code that reads the wall clock.
+    public static void RunRealTime(double seconds)
+    {
+        DateTime until = DateTime.Now.AddSeconds(seconds);
+        while (DateTime.Now < until)
+        {
+            System.Threading.Thread.Sleep(100);
+            Engine.Step();
+        }
+    }
+
     /// Finds or creates the object at the "a/b/c" path below parent (a new root when parent is null).
     public static GameObject Node(GameObject parent, string path)
     {

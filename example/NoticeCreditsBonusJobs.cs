@@ -153,20 +153,29 @@ public static partial class Program
         string shown = "(none)";
         LobbyPanelManager.inst.openPanel(bonus);
         bonus.StartTimer(null, (desc, duration) => shown = desc + " for " + duration + "s");
-        Engine.Run(59.5f);
-        Console.WriteLine("== Waiting bonus: after 59.5 s: callback {0}, y {1}, gold {2}", shown, bonus.trans.localPosition.y, GameServer.user.gold);
-        Engine.Run(1f);
-        Host.Show("Waiting bonus: after 60 s", bonus.gameObject);
-        Console.WriteLine("== Waiting bonus: callback {0}, icon scale {1}, y {2}, gold {3}", shown,
+        Engine.Run(0.5f);
+        bonus.objButton.SendMessage("OnClick");
+        Engine.Run(0.5f);
+        Host.Show("Waiting bonus: after the button", bonus.gameObject);
+        Console.WriteLine("== Waiting bonus: button: callback {0}, icon scale {1}, y {2}, gold {3}", shown,
             bonus.rewardIcon.transform.localScale.x, bonus.trans.localPosition.y, Lobby.inst.user.PlayUser.gold);
         Engine.Run(5.5f);
         Console.WriteLine("== Waiting bonus: 5 s later y {0}", bonus.trans.localPosition.y);
-        bonus.objButton.SendMessage("OnClick");
-        Engine.Run(0.5f);
-        Console.WriteLine("== Waiting bonus: button: callback {0}, bear points {1}, y {2}", shown, Lobby.inst.user.PlayUser.bearPoint, bonus.trans.localPosition.y);
         bonus.StopTimer();
-        Engine.Run(70f);
-        Console.WriteLine("== Waiting bonus: stopped: active {0}, y {1}, gold {2}", bonus.gameObject.activeSelf, bonus.trans.localPosition.y, GameServer.user.gold);
+        Engine.Run(1f);
+        Console.WriteLine("== Waiting bonus: stopped: active {0}, y {1}", bonus.gameObject.activeSelf, bonus.trans.localPosition.y);
+
+        shown = "(none)";
+        LobbyPanelManager.inst.openPanel(bonus);
+        bonus.StartTimer(null, (desc, duration) => shown = desc + " for " + duration + "s");
+        Console.WriteLine("== Waiting bonus: started again; the timed request waits a real minute");
+        Host.RunRealTime(59);
+        Console.WriteLine("== Waiting bonus: after 59 s: callback {0}, gold {1}", shown, GameServer.user.gold);
+        Host.RunRealTime(2.5);
+        Console.WriteLine("== Waiting bonus: after 61.5 s: callback {0}, y {1}, gold {2}", shown, bonus.trans.localPosition.y, Lobby.inst.user.PlayUser.gold);
+        bonus.StopTimer();
+        Engine.Run(1f);
+        Console.WriteLine("== Waiting bonus: stopped: active {0}, y {1}", bonus.gameObject.activeSelf, bonus.trans.localPosition.y);
     }
 
     public static Lobby_WaitingBonus BuildWaitingBonus()

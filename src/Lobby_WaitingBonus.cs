@@ -29,7 +29,7 @@ public class Lobby_WaitingBonus : Lobby_Panel<Lobby_WaitingBonus>
 
 
     private TimeSpan currentIntervalTime;
-    private float lastRewardTime;
+    private DateTime lastRewardTime;
 
     private int bonusCount;
     private bool isRunningTimer = false;
@@ -88,7 +88,7 @@ public class Lobby_WaitingBonus : Lobby_Panel<Lobby_WaitingBonus>
         // Sets the wait baseline to now and starts the one-second check. With a zero delay, the
         // first check runs at once.
         currentIntervalTime = TimeSpan.MinValue;//default value
-        lastRewardTime = Time.time;
+        lastRewardTime = DateTime.Now;
         InvokeRepeating("CheckBonusTime", 0f, Check_Interval);
     }
 
@@ -103,7 +103,7 @@ public class Lobby_WaitingBonus : Lobby_Panel<Lobby_WaitingBonus>
 
     public void CheckBonusTime()
     {
-        currentIntervalTime = TimeSpan.FromSeconds(Time.time - lastRewardTime);
+        currentIntervalTime = DateTime.Now - lastRewardTime;
 
         // For example, 61 seconds after StartTimer with bonusCount 0, the request goes out. If it
         // fails, the count stays 0 and the next tick retries. While a request is pending,

@@ -123,20 +123,20 @@ public class NoticeCreditsBonusTests
     }
 
     [Fact]
-    public void WaitingBonusRequestsAfterSixtySecondsShowsRewardSlidesAndStopTimerStops()
+    public void WaitingBonusButtonRequestsShowsRewardSlidesAndStopTimerStops()
     {
         Engine.Reset();
         GameServer.Reset();
         Lobby.inst.user.Update(new PlayUser { userNum = GameServer.user.userNum });
         Lobby_WaitingBonus bonus = Program.BuildWaitingBonus();
-        string shown = null;
+        string shown = null, second = null;
         LobbyPanelManager.inst.openPanel(bonus);
         bonus.StartTimer(null, (desc, duration) => shown = desc);
-        Engine.Run(59.5f);
-        Assert.Null(shown);
-
-        Engine.Run(1f);
+        bonus.StartTimer(null, (desc, duration) => second = desc);
+        bonus.objButton.SendMessage("OnClick");
+        Engine.Run(0.5f);
         Assert.Equal("골드 100개 획득", shown);
+        Assert.Null(second);
         Assert.Equal(shown, bonus.rewardDesc.text);
         Assert.Equal(0.45f, bonus.rewardIcon.transform.localScale.x);
         Assert.Equal(465f, bonus.trans.localPosition.y);
@@ -146,34 +146,32 @@ public class NoticeCreditsBonusTests
 
         bonus.objButton.SendMessage("OnClick");
         Engine.Step();
-        Assert.Equal("곰 포인트 20개 획득", shown);
-        Assert.Equal(1f, bonus.rewardIcon.transform.localScale.x);
-
+        Assert.Equal("골드 100개 획득", shown);
         bonus.StopTimer();
-        Engine.Run(70f);
+        Engine.Run(1f);
         Assert.False(bonus.gameObject.activeSelf);
         Assert.Equal(527f, bonus.trans.localPosition.y);
-        Assert.Equal(1520, GameServer.user.bearPoint);
     }
 
     [Fact]
-    public void WaitingBonusFailedRequestRetriesNextTickAndSecondStartKeepsFirstCallback()
+    public void WaitingBonusRequestsAfterARealMinuteAndRetriesAFailedRequestNextTick()
     {
         Engine.Reset();
         GameServer.Reset();
-        Lobby.inst.user.Update(new PlayUser { userNum = 1 });
+        Lobby.inst.user.Update(new PlayUser { userNum = GameServer.user.userNum });
         Lobby_WaitingBonus bonus = Program.BuildWaitingBonus();
-        string first = null, second = null;
-        bonus.StartTimer(null, (desc, duration) => first = desc);
-        bonus.StartTimer(null, (desc, duration) => second = desc);
-        Engine.Run(61f);
+        string shown = null;
+        bonus.StartTimer(null, (desc, duration) => shown = desc);
+        Host.RunRealTime(59);
+        Assert.True(bonus.IsFirstReward);
+
+        Lobby.inst.user.PlayUser.userNum = 1;
+        Host.RunRealTime(2.5);
         Assert.True(bonus.IsFirstReward);
         Assert.Equal(5000, GameServer.user.gold);
-
         Lobby.inst.user.PlayUser.userNum = GameServer.user.userNum;
         Engine.Run(1.5f);
         Assert.False(bonus.IsFirstReward);
-        Assert.Equal("골드 100개 획득", first);
-        Assert.Null(second);
+        Assert.Equal("골드 100개 획득", shown);
     }
 }

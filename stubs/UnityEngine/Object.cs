@@ -109,8 +109,10 @@ namespace UnityEngine
         }
 
         /// Calls the method of that name (no parameter, or one taking value) on every MonoBehaviour here.
+        /// As in the engine, an inactive object receives no message.
         public void SendMessage(string methodName, object value = null)
         {
+            if (!activeInHierarchy) return;
             bool received = false;
             foreach (Component c in components.ToArray())
                 received |= c is MonoBehaviour && Engine.Call(c, methodName, value);
