@@ -29,12 +29,13 @@ public class BearPointTests
     public void PaidSixAndFreeDrawsShowTheServersRewardsAndResetForAnotherDraw()
     {
         BearPointCardView view = Open(1500);
+        GameServer.random = new Random(1);
         view.SelectCard(Program.Choice("Once"));
         Engine.Run(2.2f);
         view.SelectSmallCard(view.smallCards[2].GetComponent<ButtonProperty>());
         Engine.Run(1f);
         string face = Faces(view)[2];
-        Assert.Contains(face, PopUpControl.inst.opened.Single().text);
+        Assert.Equal(face + "을 보상으로 받았습니다", PopUpControl.inst.opened.Single().text);
         Assert.Equal(GameServer.user.bearPoint, Lobby.inst.user.PlayUser.bearPoint);
         PopUpControl.inst.Close();
         Assert.Equal("다시 뽑기", view.transform.Find("Rollet/ClearAllButton/Label").GetComponent<UILabel>().text);

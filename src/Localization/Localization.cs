@@ -37,14 +37,17 @@ public static class LocalizationDB
 public static class Korean
 {
     private static readonly Regex JOSA = new Regex(@"(.)\((을|이|은|과|으)\)(를|가|는|와|로)");
+    /// The final consonant of each digit as it is read (영, 일, 이, 삼, 사, 오, 육, 칠, 팔, 구); 8 is ㄹ.
+    private static readonly int[] DIGIT_FINALS = { 21, 8, 0, 16, 0, 0, 1, 8, 8, 0 };
 
-    /// "책(을)를" becomes "책을", "사과(을)를" becomes "사과를"; "(으)로" keeps "로" after ㄹ.
+    /// "책(을)를" becomes "책을", "사과(을)를" becomes "사과를", "x300(을)를" becomes "x300을";
+    /// "(으)로" keeps "로" after ㄹ.
     public static string ReplaceJosa(string text)
     {
         return JOSA.Replace(text, m =>
         {
             char c = m.Groups[1].Value[0];
-            int final = c >= '가' && c <= '힣' ? (c - '가') % 28 : 0;
+            int final = c >= '가' && c <= '힣' ? (c - '가') % 28 : c >= '0' && c <= '9' ? DIGIT_FINALS[c - '0'] : 0;
             bool withConsonant = m.Groups[2].Value == "으" ? final != 0 && final != 8 : final != 0;
             return m.Groups[1].Value + (withConsonant ? m.Groups[2].Value + (m.Groups[2].Value == "으" ? "로" : "") : m.Groups[3].Value);
         });
