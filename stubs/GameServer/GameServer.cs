@@ -32,6 +32,8 @@ public static class GameServer
     public static List<(string language, Notice notice)> notices;
     public static List<string> registrationKeys, receipts;
     public static Random random = new Random();
+    /// <summary>Wall-clock time up to which the dead characters' remaining seconds are counted down.</summary>
+    private static DateTime countedAt;
 
     /// <summary>Answer of "/esoul/registration/issue": a key for the web page the notice links to.</summary>
     public class RegistrationKey
@@ -70,6 +72,7 @@ public static class GameServer
         notices = Read<List<JsonElement>>("notices").Select(n => (n.GetProperty("language").GetString(), n.Deserialize<Notice>(HttpRequest.Json))).ToList();
         registrationKeys = new List<string>();
         receipts = new List<string>();
+        countedAt = DateTime.UtcNow;
         Transport.Clear();
     }
 
@@ -87,7 +90,7 @@ public static class GameServer
         {
             case "/user/freeBpRoulette": return FreeBpRoulette();
             case "/user/rankWaitingRoom": return RankWaitingRoom(Convert.ToInt64(req.Get<object>("userNum")), req.Get<int>("bonusCount"));
-            case "/character/characters": return new CharacterApi.CharactersResult { characters = characters };
+            case "/character/characters": return Characters();
             case "/quest/list": return QuestList();
             case "/quest/gemEvent": return new QuestApi.ListResult { progressList = quests.FindAll(x => x.renewalType == QuestRenewalType.GEM_EVENT) };
             case "/quest/clear": return QuestClear(req.Get<int>("questId"));
@@ -129,16 +132,28 @@ public static class GameServer
         return new UserApi.RankWaitingRoomResult { goods = goods, user = user };
     }
 
-    /// <summary>Cleared quests left unrewarded past their expiry are paid out now as bear points.</summary>
+    /// <summary>A dead character's remaining seconds run down on the wall clock; at zero it is alive again.</summary>
+    private static CharacterApi.CharactersResult Characters()
+    {
+        int passed = (int)(DateTime.UtcNow - countedAt).TotalSeconds;
+        countedAt = countedAt.AddSeconds(passed);
+        foreach (Character c in characters.FindAll(x => x.characterStatus == CharacterStatus.DEAD))
+        {
+            c.toNormalRemainSeconds = Math.Max(0, c.toNormalRemainSeconds - passed);
+            if (c.toNormalRemainSeconds == 0)
+                c.characterStatus = CharacterStatus.NORMAL;
+        }
+        return new CharacterApi.CharactersResult { characters = characters };
+    }
+
+    /// <summary>Cleared quests left unrewarded past their expiry are paid out now; rewardBearpoint counts their bear points.</summary>
     private static QuestApi.ListResult QuestList()
     {
         int paid = 0;
         foreach (QuestProgress q in quests.FindAll(x => x.cleared && !x.rewarded && x.isExpired()))
         {
-            q.rewarded = true;
-            paid += Reward(q).amount;
+            paid += PayOut(q);
         }
-        AddAsset(AssetType.BEARPOINT, paid);
         return new QuestApi.ListResult { progressList = quests, rewardBearpoint = paid };
     }
 
@@ -165,11 +180,18 @@ public static class GameServer
         int paid = 0;
         foreach (QuestProgress q in claimed)
         {
-            q.rewarded = true;
-            paid += Reward(q).amount;
+            paid += PayOut(q);
         }
-        AddAsset(AssetType.BEARPOINT, paid);
         return new QuestApi.ListResult { progressList = claimed, rewardBearpoint = paid };
+    }
+
+    /// <summary>Marks the quest rewarded and gives its reward as its own goods; answers the bear points in it.</summary>
+    private static int PayOut(QuestProgress q)
+    {
+        q.rewarded = true;
+        Goods reward = Reward(q);
+        Give(reward);
+        return reward.goodsType == GoodsType.ASSET && reward.subType == AssetType.BEARPOINT.ToString() ? reward.amount : 0;
     }
 
     private static Goods Reward(QuestProgress q)
