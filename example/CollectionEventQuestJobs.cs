@@ -179,14 +179,15 @@ public static partial class Program
         return string.Join(",", panel.items.Where(r => r.gameObject.activeSelf).Select(r => r.transform.Find("ConfirmButtonLabel").GetComponent<UILabel>().text));
     }
 
-    /// The quest panel as the scene holds it: its rows are set before it wakes.
+    /// The quest panel as the scene holds it: its rows have woken and are set before the panel wakes.
     public static Lobby_Quest BuildQuestPanel(GameObject root)
     {
         GameObject quest = Host.Node(root, "Quest");
+        LobbyQuestItem[] rows = Enumerable.Range(0, 5).Select(i => QuestRow(Host.Node(quest, "Items/Row" + i))).ToArray();
         quest.SetActive(false);
         Add<UIPanel>(quest, "");
         Lobby_Quest panel = Add<Lobby_Quest>(quest, "");
-        panel.items = Enumerable.Range(0, 5).Select(i => QuestRow(Host.Node(quest, "Items/Row" + i))).ToArray();
+        panel.items = rows;
         quest.SetActive(true);
         return panel;
     }
@@ -328,19 +329,20 @@ public static partial class Program
         GoodsArt();
         GameObject root = Host.Node(null, "UI Root");
         LobbyQuestManager qm = BuildQuestManager(root);
-        Lobby_Quest panel = BuildQuestPanel(root);
+        Lobby_Quest panel = null;
         Engine.Step();
         qm.OnGetRewards += (expired, goods) => Console.WriteLine("   reward (expired {0}): {1}", expired, goods.GetNameWithAmount());
         Action<string> state = (when) => Console.WriteLine("== Quests {0}: quests [{1}], gem [{2}], refresh required {3}, daily {4}/{5} complete {6}, weekly {7}/{8}, gem event on {9}, panel rows [{10}]",
             when, qm.questProgresses == null ? "" : string.Join(",", qm.questProgresses.Select(q => q.questId + (q.rewarded ? "R" : q.cleared ? "C" : ""))),
             qm.gemEventProgress == null ? "" : string.Join(",", qm.gemEventProgress.Select(q => q.questId + (q.rewarded ? "R" : q.cleared ? "C" : ""))),
             qm.isRefershRequired(), qm.completeQuestCount(QuestRenewalType.DAILY), qm.totalQuestCount(QuestRenewalType.DAILY), qm.questComplete(QuestRenewalType.DAILY),
-            qm.completeQuestCount(QuestRenewalType.WEEKLY), qm.totalQuestCount(QuestRenewalType.WEEKLY), qm.IsOnGemEvent(), QuestRows(panel));
+            qm.completeQuestCount(QuestRenewalType.WEEKLY), qm.totalQuestCount(QuestRenewalType.WEEKLY), qm.IsOnGemEvent(), panel == null ? "not built" : QuestRows(panel));
         state("before loading");
         qm.Refresh(ok => Console.WriteLine("   Refresh: " + ok));
         qm.Refresh_GemEvent(ok => Console.WriteLine("   Refresh_GemEvent: " + ok));
         Engine.Step();
-        state("after Refresh and Refresh_GemEvent");
+        panel = BuildQuestPanel(root);
+        state("after Refresh and Refresh_GemEvent, the panel woken after them");
         LobbyPanelManager.inst.openPanel(panel);
         Engine.Run(0.5f);
         Host.Show("Quest panel", panel.gameObject);

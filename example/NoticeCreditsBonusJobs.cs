@@ -143,7 +143,8 @@ public static partial class Program
         return credits.transform.Find("Label_Setting_Info_Credits_Title").GetComponent<UILabel>().text;
     }
 
-    /// Job 11: the waiting bonus of the match room: timer, reward and slide, the button, StopTimer.
+    /// Job 11: the waiting bonus of the match room on the real clock: the timed first bonus, the
+    /// button back after the next minute and its tap, StopTimer.
     public static void WaitingBonus()
     {
         Engine.Reset();
@@ -153,26 +154,23 @@ public static partial class Program
         string shown = "(none)";
         LobbyPanelManager.inst.openPanel(bonus);
         bonus.StartTimer(null, (desc, duration) => shown = desc + " for " + duration + "s");
-        Engine.Run(0.5f);
-        bonus.objButton.SendMessage("OnClick");
-        Engine.Run(0.5f);
-        Host.Show("Waiting bonus: after the button", bonus.gameObject);
-        Console.WriteLine("== Waiting bonus: button: callback {0}, icon scale {1}, y {2}, gold {3}", shown,
-            bonus.rewardIcon.transform.localScale.x, bonus.trans.localPosition.y, Lobby.inst.user.PlayUser.gold);
-        Engine.Run(5.5f);
-        Console.WriteLine("== Waiting bonus: 5 s later y {0}", bonus.trans.localPosition.y);
-        bonus.StopTimer();
-        Engine.Run(1f);
-        Console.WriteLine("== Waiting bonus: stopped: active {0}, y {1}", bonus.gameObject.activeSelf, bonus.trans.localPosition.y);
-
-        shown = "(none)";
-        LobbyPanelManager.inst.openPanel(bonus);
-        bonus.StartTimer(null, (desc, duration) => shown = desc + " for " + duration + "s");
-        Console.WriteLine("== Waiting bonus: started again; the timed request waits a real minute");
+        Console.WriteLine("== Waiting bonus: started; the timed request waits a real minute");
         Host.RunRealTime(59);
         Console.WriteLine("== Waiting bonus: after 59 s: callback {0}, gold {1}", shown, GameServer.user.gold);
         Host.RunRealTime(2.5);
-        Console.WriteLine("== Waiting bonus: after 61.5 s: callback {0}, y {1}, gold {2}", shown, bonus.trans.localPosition.y, Lobby.inst.user.PlayUser.gold);
+        Console.WriteLine("== Waiting bonus: after 61.5 s: callback {0}, icon scale {1}, y {2}, gold {3}", shown,
+            bonus.rewardIcon.transform.localScale.x, bonus.trans.localPosition.y, Lobby.inst.user.PlayUser.gold);
+        Engine.Run(5.5f);
+        Console.WriteLine("== Waiting bonus: 5 s later y {0}; the button comes back a real minute after the bonus", bonus.trans.localPosition.y);
+        Host.RunRealTime(58);
+        Console.WriteLine("== Waiting bonus: 58 s after the bonus: button shown {0}, y {1}", bonus.objButton.activeSelf, bonus.trans.localPosition.y);
+        Host.RunRealTime(3.5);
+        Console.WriteLine("== Waiting bonus: 61.5 s after the bonus: button shown {0}, reward shown {1}, y {2}",
+            bonus.objButton.activeSelf, bonus.objReward.activeSelf, bonus.trans.localPosition.y);
+        bonus.objButton.SendMessage("OnClick");
+        Engine.Run(0.5f);
+        Host.Show("Waiting bonus: after the tap", bonus.gameObject);
+        Console.WriteLine("== Waiting bonus: tap: callback {0}, y {1}, bear points {2}", shown, bonus.trans.localPosition.y, GameServer.user.bearPoint);
         bonus.StopTimer();
         Engine.Run(1f);
         Console.WriteLine("== Waiting bonus: stopped: active {0}, y {1}", bonus.gameObject.activeSelf, bonus.trans.localPosition.y);

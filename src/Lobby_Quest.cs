@@ -1,6 +1,7 @@
 /// <summary>
 /// Holds the quest item views for the lobby quest panel; initialize, run when the panel wakes, makes
-/// every quest update of LobbyQuestManager refresh the rows, and refresh shows one row per quest.
+/// every quest update of LobbyQuestManager refresh the rows and draws the current list, and refresh
+/// shows one row per quest.
 /// </summary>
 public class Lobby_Quest : Lobby_Panel<Lobby_Quest>
 {
@@ -15,6 +16,7 @@ public class Lobby_Quest : Lobby_Panel<Lobby_Quest>
         {
         }
         LobbyQuestManager.inst.OnUpdateQuest += refresh;
+        refresh();
     }
 
     public void refresh() {

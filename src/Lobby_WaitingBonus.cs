@@ -3,7 +3,8 @@
  * the state and starts a check that runs once a second. When 60 seconds pass with no bonus given
  * yet, the check requests the reward. It then shows the reward, passes its text to the caller's
  * callback and slides the panel down, then back up after five seconds. The timed check only
- * requests while no bonus has been given; later requests go through OnClickBonusButton. StopTimer
+ * requests while no bonus has been given; after each later 60 seconds it stops and slides the
+ * button down, and its tap requests the next bonus through OnClickBonusButton. StopTimer
  * cancels the check, slides the panel up and closes it.
  */
 using UnityEngine;
@@ -107,13 +108,18 @@ public class Lobby_WaitingBonus : Lobby_Panel<Lobby_WaitingBonus>
 
         // For example, 61 seconds after StartTimer with bonusCount 0, the request goes out. If it
         // fails, the count stays 0 and the next tick retries. While a request is pending,
-        // isDoingRequest makes repeat calls return at once.
+        // isDoingRequest makes repeat calls return at once. Once a bonus was given, 60 seconds
+        // after it the button is shown instead.
         if( bonusCount == 0 && currentIntervalTime.TotalSeconds >= Fist_Bonus_Time)
         {
             ArchLogger.Debug("[Lobby_WaitingBonus] this.currentIntervalTime = {0}", currentIntervalTime.TotalSeconds);
             currentIntervalTime = TimeSpan.MinValue;
             OnClickBonusButton();
          }
+        else if (currentIntervalTime.TotalSeconds >= Fist_Bonus_Time)
+        {
+            OpenButton();
+        }
     }
 
     void OpenButton()

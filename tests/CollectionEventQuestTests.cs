@@ -115,11 +115,11 @@ public class CollectionEventQuestTests
         Program.GoodsArt();
         GameObject root = Host.Node(null, "UI Root");
         LobbyQuestManager qm = Program.BuildQuestManager(root);
-        Lobby_Quest panel = Program.BuildQuestPanel(root);
         Engine.Step();
         qm.Refresh(ok => { });
         qm.Refresh_GemEvent(ok => { });
         Engine.Step();
+        Lobby_Quest panel = Program.BuildQuestPanel(root);
         Assert.Equal("101C,102,201C,103R", Ids(qm.questProgresses));
         Assert.Equal("301C,302", Ids(qm.gemEventProgress));
         Assert.Equal(new[] { 2, 3, 1, 1 }, new[] { qm.completeQuestCount(QuestRenewalType.DAILY), qm.totalQuestCount(QuestRenewalType.DAILY),

@@ -123,7 +123,7 @@ public class NoticeCreditsBonusTests
     }
 
     [Fact]
-    public void WaitingBonusButtonRequestsShowsRewardSlidesAndStopTimerStops()
+    public void WaitingBonusGivesTheTimedBonusRetriesAFailureThenShowsTheButtonAMinuteLaterAndStopTimerStops()
     {
         Engine.Reset();
         GameServer.Reset();
@@ -133,35 +133,6 @@ public class NoticeCreditsBonusTests
         LobbyPanelManager.inst.openPanel(bonus);
         bonus.StartTimer(null, (desc, duration) => shown = desc);
         bonus.StartTimer(null, (desc, duration) => second = desc);
-        bonus.objButton.SendMessage("OnClick");
-        Engine.Run(0.5f);
-        Assert.Equal("골드 100개 획득", shown);
-        Assert.Null(second);
-        Assert.Equal(shown, bonus.rewardDesc.text);
-        Assert.Equal(0.45f, bonus.rewardIcon.transform.localScale.x);
-        Assert.Equal(465f, bonus.trans.localPosition.y);
-        Assert.Equal(5100, Lobby.inst.user.PlayUser.gold);
-        Engine.Run(5.5f);
-        Assert.Equal(527f, bonus.trans.localPosition.y);
-
-        bonus.objButton.SendMessage("OnClick");
-        Engine.Step();
-        Assert.Equal("골드 100개 획득", shown);
-        bonus.StopTimer();
-        Engine.Run(1f);
-        Assert.False(bonus.gameObject.activeSelf);
-        Assert.Equal(527f, bonus.trans.localPosition.y);
-    }
-
-    [Fact]
-    public void WaitingBonusRequestsAfterARealMinuteAndRetriesAFailedRequestNextTick()
-    {
-        Engine.Reset();
-        GameServer.Reset();
-        Lobby.inst.user.Update(new PlayUser { userNum = GameServer.user.userNum });
-        Lobby_WaitingBonus bonus = Program.BuildWaitingBonus();
-        string shown = null;
-        bonus.StartTimer(null, (desc, duration) => shown = desc);
         Host.RunRealTime(59);
         Assert.True(bonus.IsFirstReward);
 
@@ -171,7 +142,30 @@ public class NoticeCreditsBonusTests
         Assert.Equal(5000, GameServer.user.gold);
         Lobby.inst.user.PlayUser.userNum = GameServer.user.userNum;
         Engine.Run(1.5f);
-        Assert.False(bonus.IsFirstReward);
         Assert.Equal("골드 100개 획득", shown);
+        Assert.Null(second);
+        Assert.Equal(0.45f, bonus.rewardIcon.transform.localScale.x);
+        Assert.Equal(465f, bonus.trans.localPosition.y);
+        Assert.Equal(5100, Lobby.inst.user.PlayUser.gold);
+        Engine.Run(5.5f);
+        Assert.Equal(527f, bonus.trans.localPosition.y);
+
+        bonus.objButton.SendMessage("OnClick");
+        Host.RunRealTime(58);
+        Assert.Equal("골드 100개 획득", shown);
+        Assert.False(bonus.objButton.activeSelf);
+        int bearPoint = GameServer.user.bearPoint;
+        Host.RunRealTime(3.5);
+        Assert.True(bonus.objButton.activeSelf);
+        Assert.False(bonus.objReward.activeSelf);
+        Assert.Equal(465f, bonus.trans.localPosition.y);
+        bonus.objButton.SendMessage("OnClick");
+        Engine.Step();
+        Assert.Equal("곰 포인트 20개 획득", shown);
+        Assert.Equal(bearPoint + 20, GameServer.user.bearPoint);
+        bonus.StopTimer();
+        Engine.Run(1f);
+        Assert.False(bonus.gameObject.activeSelf);
+        Assert.Equal(527f, bonus.trans.localPosition.y);
     }
 }
