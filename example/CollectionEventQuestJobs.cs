@@ -179,16 +179,14 @@ public static partial class Program
         return string.Join(",", panel.items.Where(r => r.gameObject.activeSelf).Select(r => r.transform.Find("ConfirmButtonLabel").GetComponent<UILabel>().text));
     }
 
-    /// The quest panel as the scene holds it: its rows have woken and are set before the panel wakes.
+    /// The quest panel as a prefab holds it: the panel object asleep with its rows under it, woken by its first open.
     public static Lobby_Quest BuildQuestPanel(GameObject root)
     {
         GameObject quest = Host.Node(root, "Quest");
-        LobbyQuestItem[] rows = Enumerable.Range(0, 5).Select(i => QuestRow(Host.Node(quest, "Items/Row" + i))).ToArray();
         quest.SetActive(false);
         Add<UIPanel>(quest, "");
         Lobby_Quest panel = Add<Lobby_Quest>(quest, "");
-        panel.items = rows;
-        quest.SetActive(true);
+        panel.items = Enumerable.Range(0, 5).Select(i => QuestRow(Host.Node(quest, "Items/Row" + i))).ToArray();
         return panel;
     }
 
@@ -342,8 +340,9 @@ public static partial class Program
         qm.Refresh_GemEvent(ok => Console.WriteLine("   Refresh_GemEvent: " + ok));
         Engine.Step();
         panel = BuildQuestPanel(root);
-        state("after Refresh and Refresh_GemEvent, the panel woken after them");
-        LobbyPanelManager.inst.openPanel(panel);
+        panel.open();
+        Engine.Step();
+        state("after Refresh and Refresh_GemEvent, the panel first opened after them");
         Engine.Run(0.5f);
         Host.Show("Quest panel", panel.gameObject);
 

@@ -1,13 +1,13 @@
 /// <summary>
-/// Holds the quest item views for the lobby quest panel; initialize, run when the panel wakes, makes
-/// every quest update of LobbyQuestManager refresh the rows and draws the current list, and refresh
-/// shows one row per quest.
+/// Holds the quest item views for the lobby quest panel; initialize, run when the panel starts (after
+/// its rows have woken), makes every quest update of LobbyQuestManager refresh the rows and draws the
+/// current list, and refresh shows one row per quest.
 /// </summary>
 public class Lobby_Quest : Lobby_Panel<Lobby_Quest>
 {
     public LobbyQuestItem[] items;
 
-    protected override void _Awake() {
+    protected override void OnStart() {
         initialize();
     }
 

@@ -120,6 +120,8 @@ public class CollectionEventQuestTests
         qm.Refresh_GemEvent(ok => { });
         Engine.Step();
         Lobby_Quest panel = Program.BuildQuestPanel(root);
+        panel.open();
+        Engine.Step();
         Assert.Equal("101C,102,201C,103R", Ids(qm.questProgresses));
         Assert.Equal("301C,302", Ids(qm.gemEventProgress));
         Assert.Equal(new[] { 2, 3, 1, 1 }, new[] { qm.completeQuestCount(QuestRenewalType.DAILY), qm.totalQuestCount(QuestRenewalType.DAILY),
