@@ -353,8 +353,8 @@ public class CharacterContainerView : ContainerView
 
                         // A new-product entry belongs to this character when its id is the
                         // character's GEM or GOLD product; the first match supplies the tag.
-                        if (newProductData.productId == charProductGem.productId ||
-                            newProductData.productId == charProductGold.productId)
+                        if (newProductData.productId == charProductGem?.productId ||
+                            newProductData.productId == charProductGold?.productId)
                         {
                             item.AddTypeTag(newProduct.type);
                             break;
@@ -392,8 +392,8 @@ public class CharacterContainerView : ContainerView
                     Product charProductGem = GameDB.product.FindCharacter(character.characterClass, PurchaseMethod.GEM);
                     Product charProductGold = GameDB.product.FindCharacter(character.characterClass, PurchaseMethod.GOLD);
 
-                    if (newProductData.productId == charProductGem.productId ||
-                        newProductData.productId == charProductGold.productId)
+                    if (newProductData.productId == charProductGem?.productId ||
+                        newProductData.productId == charProductGold?.productId)
                     {
                         return true;
                     }

@@ -51,6 +51,12 @@ public class EventAttendanceTypeA : MonoBehaviour
 
     private void OnDisable()
     {
+        // Before Init has kept a record there is nothing to reapply.
+        if (attendanceEventRecord == null)
+        {
+            return;
+        }
+
         // Reapplies the current tile's state from isActivatedNow: once Init has cleared the flag,
         // the tile ends up complete even if the delayed SetComplete coroutine never ran.
         AttendanceItem findItem = itemList.Find(x => x.Count == attendanceEventRecord.attendanceCount);
@@ -67,8 +73,8 @@ public class EventAttendanceTypeA : MonoBehaviour
         AttendanceEvent eventInfo = GameDB.attendanceEvent.Find(attendanceEventRecord.eventId);
 
         // The final reward lives in lastItem rather than itemList, so it needs the same treatment
-        // separately.
-        if (attendanceEventRecord.attendanceCount == eventInfo.rewards.Count)
+        // separately; a record whose event has no reward table has none.
+        if (eventInfo != null && attendanceEventRecord.attendanceCount == eventInfo.rewards.Count)
         {
             lastItem.SetComplete(!isActivatedNow);
         }

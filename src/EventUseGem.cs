@@ -47,14 +47,14 @@ public class EventUseGem : MonoBehaviour
     {
         Clear();
 
-        eventProgress = MonoBehaviourInstance<LobbyQuestManager>.inst.gemEventProgress;
+        eventProgress = MonoBehaviourInstance<LobbyQuestManager>.inst?.gemEventProgress;
         if (eventProgress != null)
         {
             eventProgress.Sort(ProgressCompare);
         }
 
-        // With no entries the wrap content stays hidden from Clear and only the scroll position is
-        // reset.
+        // With no entries, or no quest manager, the wrap content stays hidden from Clear and only
+        // the scroll position is reset.
         if (eventProgress == null || eventProgress.Count <= 0)
         {
             scrollView.ResetPosition();

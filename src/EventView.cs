@@ -319,11 +319,15 @@ public class EventView : BigPopUpView
             int index = rewardIndexList.Dequeue();
             AttendanceEvent attendanceEvent = GameDB.attendanceEvent.Find(currentRecord.eventId);
             // The reward for the check-in just made is keyed by the current attendance count.
-            Goods goods = attendanceEvent.rewards[currentRecord.attendanceCount];
+            Goods goods = null;
+            attendanceEvent?.rewards.TryGetValue(currentRecord.attendanceCount, out goods);
 
+            // An event or count without a reward shows no popup; the chain goes on with the next.
             if (goods == null)
             {
                 ArchLogger.Error("[EventView.ShowRewardsPopup] goods is null");
+                ShowRewardsPopup();
+                return;
             }
 
             // Supply boxes draw from the item atlas; all other goods use the UI atlas.

@@ -1,7 +1,8 @@
 /*
  * Base for collection views. Enable activates the object, sets the flag and requests data, then
- * runs the _OnEnable hook on success or deactivates the object on failure. Disable runs _OnDisable
- * and clears the flag but leaves the object active.
+ * runs the _OnEnable hook on success, or deactivates the object and clears the flag on failure so
+ * that a later Enable asks again. Disable runs _OnDisable and clears the flag but leaves the object
+ * active.
  */
 using System;
 using UnityEngine;
@@ -50,6 +51,7 @@ public abstract class LobbyCollectionView : MonoBehaviour
             else
             {
                 gameObject.SetActive(false);
+                isEnabled = false;
             }
         });
     }

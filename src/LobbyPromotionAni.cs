@@ -221,7 +221,7 @@ public class LobbyPromotionAni : Lobby_Panel<LobbyPromotionAni>
 	{
 		transSubject.DOKill();
 		transSubjectFrame.DOKill();
-		sprClip.DOKill();
+		sprClip.transform.DOKill();
 		
 		SoundManager.Instance.GetFx().PlaySoundFX(SoundFXType.UPGRADE_START);
 		
@@ -678,7 +678,8 @@ public class LobbyPromotionAni : Lobby_Panel<LobbyPromotionAni>
 	private void KillAnimation()
 	{
 		transSubject.DOKill();
-		sprClip.DOKill();
+		sprClip.transform.DOKill();
+		objLope.transform.DOKill();
 		sprSubjectEffect_White.DOKill();
 		transSubjectFrame.DOKill();
 			

@@ -151,7 +151,9 @@ public class Lobby_Notice : Lobby_Panel<Lobby_Notice>
         selectedNotice = promotions[selectedIndex];				// 현재 선택된 탭의 공지 데이터 선택
 
         // The banner loads in a coroutine while the buttons are set up at once, so the buttons can
-        // appear before the image does.
+        // appear before the image does. A load still running for the tab selected before is
+        // stopped, so only the selected notice's banner is shown.
+        StopAllCoroutines();
         StartCoroutine(LoadTexture());							// 텍스처를 로드하는 코루틴 실행
 
         SetButtonFormat();

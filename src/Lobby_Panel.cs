@@ -3,8 +3,9 @@
  * and open/close with an alpha fade. Awake registers the panel, resets its options and then calls
  * the subclass's _Awake, so subclasses set their flags there. open activates the object and tweens
  * the UIPanel alpha to 1, calling OnOpened when the tween ends. close calls OnClose and fades to
- * 0, then runs OnClosed, zeroes the alpha and deactivates the object. OnOpen is not called by open
- * itself but from Start or OnEnable, so it follows activation.
+ * 0, then runs OnClosed, zeroes the alpha and deactivates the object. OnOpen is called from Start or
+ * OnEnable, so it follows activation; only a reopen during the close fade-out, which changes no
+ * activation, calls it from open.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -157,13 +158,17 @@ public class Lobby_Panel<T> : MonoBehaviour, Lobby_Panel_Interface where T : Lob
 
     void OnDestroy()
     {
-        // Only the instance held in the static reference unregisters and runs _OnDestroy.
+        // Only the instance held in the static reference clears it and runs _OnDestroy. Any other
+        // still leaves the manager, since a duplicate that took over the reference leaves the
+        // registered original behind.
         if (_instance == this)
         {
             _instance = null;
             LobbyPanelManager.inst.removePanel(this);
             _OnDestroy();
         }
+        else
+            LobbyPanelManager.inst.removePanel(this);
     }
 
     protected virtual void _Awake()
@@ -258,6 +263,10 @@ public class Lobby_Panel<T> : MonoBehaviour, Lobby_Panel_Interface where T : Lob
             return;
         // isOpened is set before the fade, so a second open during the fade-in returns at once.
         isOpened = true;
+        // During a close fade-out the object is still active, so activating it calls no OnEnable
+        // and OnOpen is called here instead.
+        if (isFading && gameObject.activeSelf)
+            OnOpen();
         activePanel();
         if (!IsFadeOff())
             FadeIn();

@@ -241,8 +241,8 @@ public class SoundFx : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Fades out and releases the instance but keeps currentBgmType. A later PlaySoundBGM with the
-	/// same type finds a match and only restarts if the handle has become invalid.
+	/// Fades out and releases the instance and drops its handle but keeps currentBgmType. A later
+	/// PlaySoundBGM with the same type finds a match and, with no valid handle, starts it again.
 	/// </summary>
 	public void StopSoundBGM()
 	{
@@ -253,6 +253,7 @@ public class SoundFx : MonoBehaviour
 		if (eBgm.isValid()) {
 			eBgm.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
 			eBgm.release();
+			eBgm.handle = IntPtr.Zero;
 		}
 	}
 
@@ -361,8 +362,8 @@ public class SoundFx : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Fades out and releases the heartbeat. It is kept apart from playingFx, so StopSoundFX leaves
-	/// it running.
+	/// Fades out and releases the heartbeat and drops its handle, so the next PlaySoundHeartBeat
+	/// starts a new one. It is kept apart from playingFx, so StopSoundFX leaves it running.
 	/// </summary>
 	public void StopSoundHeartBeat()
 	{
@@ -371,6 +372,7 @@ public class SoundFx : MonoBehaviour
 			eHeartBeatLoop.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
 			eHeartBeatLoop.setVolume(volumeFX);
 			eHeartBeatLoop.release();
+			eHeartBeatLoop.handle = IntPtr.Zero;
 		}
 	}
 

@@ -68,6 +68,7 @@ public class CharacterTests
         Engine.Reset();
         GameServer.Reset();
         FMODUnity.RuntimeManager.Reset();
+        GameDB.product.RemoveAll(p => p.productId == "CHARACTER_1_GOLD");
         CharacterContainerView container = Program.BuildRoster(Host.Node(null, "UI Root"));
         Engine.Step();
         Lobby_MainMenu.inst.ShowContainer(ContainerTab.Character, (int)WeaponType.NONE);
@@ -75,6 +76,7 @@ public class CharacterTests
         string[] Names() => container.GetComponentsInChildren<Lobby250Item>().Select(c => c.bottom.secondLabel.text).ToArray();
         Assert.Equal(new[] { "Kaito", "Dorian", "Mira", "Sela", "Brann" }, Names());
         Assert.Equal("30%", container.GetComponentsInChildren<Lobby250Item>()[3].top.tag_label.text);
+        GameDB.Load();
         Program.Tap(container.gameObject, "Tab/BLADE");
         Assert.Equal(new[] { "Mira" }, Names());
 

@@ -43,13 +43,14 @@ public class CollectionEventQuestTests
         }
     }
 
-    static EventView OpenEvents(bool noticeAfterClose)
+    static EventView OpenEvents(bool noticeAfterClose, int firstCount = 3)
     {
         Engine.Reset();
         GameServer.Reset();
         Program.GoodsArt();
         LocalizationDB.language = SupportLanguage.English;
         Lobby.inst.lobby.AttendanceEventRecords = Program.Records();
+        Lobby.inst.lobby.AttendanceEventRecords[0].attendanceCount = firstCount;
         Lobby.inst.lobby.lastRewardBP = 40;
         Lobby.inst.lobby.PromotionNotice = null;
         EventView view = Program.BuildEventPopup(Host.Node(null, "UI Root"));
@@ -86,11 +87,10 @@ public class CollectionEventQuestTests
     }
 
     [Fact]
-    public void EventPopupClosedWithoutNoticeGivesTheUnclaimedBearPoints()
+    public void EventPopupSkipsACheckInPastItsRewardsAndClosedWithoutNoticeGivesTheUnclaimedBearPoints()
     {
-        OpenEvents(false);
-        PopUpControl.inst.Close();
-        Engine.Run(0.3f);
+        OpenEvents(false, 8);
+        Assert.Equal("Sela", PopUpControl.inst.opened.Single().text);
         PopUpControl.inst.Close();
         Engine.Run(1.5f);
         PopUpControl.inst.opened.Clear();

@@ -64,6 +64,8 @@ public class NoticeCreditsBonusTests
 
         notice.tabs[1].TabButton.SendMessage("OnClick");
         Assert.Same(cached, Banner(notice).mainTexture);
+        Engine.Step();
+        Assert.Same(cached, Banner(notice).mainTexture);
         Assert.True(notice.transform.Find("Btn_Notice_Event2").gameObject.activeSelf);
         Program.Tap(notice.gameObject, "Btn_Notice_Event1");
         Engine.Run(0.5f);
