@@ -185,7 +185,7 @@ public class BearPointCardView : BigPopUpView
                 if(this.progressTick > BearPointCardView.STOP_TIME)
                 {
                     this.flag = false;
-                    PopUpControl.inst.Alert(LocalizationDB.Dynamic("베어포인트 뽑기 보상이 모두 지급되었습니다."), new EventDelegate.Callback(this.ShowReturnButton));
+                    PopUpControl.inst.Alert(LocalizationDB.Dynamic("베어포인트 뽑기 보상이 모두 지급되었습니다."), this.ShowReturnButton);
                 }
             }
         }
@@ -202,12 +202,12 @@ public class BearPointCardView : BigPopUpView
             this.clearAllButton.gameObject.SetActive(true);
         }
 
-        (Lobby_Panel<BigPopupControl>.inst as BigPopupControl).SetActiveCloseButton(true);
+        Lobby_Panel<BigPopupControl>.inst.SetActiveCloseButton(true);
         this.showAllCollider.gameObject.SetActive(false);
 
         this.clearAllButton.isEnable(true);
         this.clearAllButton.color = this.RETURN_COLOR;
-        this.clearAllButton.SetClickCallback(new EventDelegate(new EventDelegate.Callback(this.Reset)));
+        this.clearAllButton.SetClickCallback(new EventDelegate(this.Reset));
         this.clearAllLabel.text = LocalizationDB.Dynamic("다시 뽑기");
     }
 
@@ -241,7 +241,7 @@ public class BearPointCardView : BigPopUpView
                 this.clearAllButton.gameObject.SetActive(false);
                 // In single mode a tap on the card area does nothing; only a small card's own
                 // button picks the reward.
-                this.showAllCollider.SetClickCallback(new EventDelegate(new EventDelegate.Callback(this.Block)));
+                this.showAllCollider.SetClickCallback(new EventDelegate(this.Block));
 
                 // Only the first result is used; it updates the inventory and keeps the reward for
                 // when the player picks a card.
@@ -268,9 +268,9 @@ public class BearPointCardView : BigPopUpView
                 this.flag = true;
                 this.cardKind = BearPointCard.CardKind.SixTimes;
                 this.clearAllButton.gameObject.SetActive(true);
-                this.showAllCollider.SetClickCallback(new EventDelegate(new EventDelegate.Callback(this.ShowAll)));
+                this.showAllCollider.SetClickCallback(new EventDelegate(this.ShowAll));
                 this.clearAllButton.color = this.CLEARALL_COLOR;
-                this.clearAllButton.SetClickCallback(new EventDelegate(new EventDelegate.Callback(this.ShowAll)));
+                this.clearAllButton.SetClickCallback(new EventDelegate(this.ShowAll));
 
                 this.PurchaseSixTimes();
 
@@ -285,13 +285,13 @@ public class BearPointCardView : BigPopUpView
                     rouletteDtm.setDateTime(Lobby.inst.user.PlayUser.lastFreeBpRouletteDtm, () => { SetActiveOnceButton(false); });
                     this.cardKind = BearPointCard.CardKind.Once;
                     this.clearAllButton.gameObject.SetActive(false);
-                    this.showAllCollider.SetClickCallback(new EventDelegate(new EventDelegate.Callback(this.Block)));
+                    this.showAllCollider.SetClickCallback(new EventDelegate(this.Block));
 
                     this.FreeRoulette();
                     break;
                 }
         }
-        (Lobby_Panel<BigPopupControl>.inst as BigPopupControl).SetActiveCloseButton(false);
+        Lobby_Panel<BigPopupControl>.inst.SetActiveCloseButton(false);
         // Shared by every mode: the close button and the lobby buttons are hidden while the draw
         // plays out and the big card starts its animation.
         this.showAllCollider.gameObject.SetActive(true);
@@ -315,7 +315,7 @@ public class BearPointCardView : BigPopUpView
             this.smallCards[i].Reset();
         }
 
-        (Lobby_Panel<BigPopupControl>.inst as BigPopupControl).SetActiveCloseButton(true);
+        Lobby_Panel<BigPopupControl>.inst.SetActiveCloseButton(true);
 
         this.cardKind = BearPointCard.CardKind.NONE;
         this.isSelectBigCard = false;
@@ -488,7 +488,7 @@ public class BearPointCardView : BigPopUpView
             if (result == null)
             {
                 this.isSelectSmallCard = false;
-                (Lobby_Panel<BigPopupControl>.inst as BigPopupControl).SetActiveCloseButton(true);
+                Lobby_Panel<BigPopupControl>.inst.SetActiveCloseButton(true);
                 this.showAllCollider.gameObject.SetActive(false);
                 return;
             }
@@ -566,7 +566,7 @@ public class BearPointCardView : BigPopUpView
             string.Empty,
             this.popupGoods.GetSpriteAtlas(),
             this.popupGoods.GetSpriteName(),
-            new EventDelegate.Callback(this.ShowReturnButton)
+            this.ShowReturnButton
         );
     }
 

@@ -234,7 +234,7 @@ public class EventAttendanceTypeA : MonoBehaviour
     /// </summary>
     private void SetResetTimer()
     {
-        DateTime secondDayMidNight = DateTime.Today.AddDays(1).AddHours((double)ApiConstants.GetTimeZoneOffsetHour());
+        DateTime secondDayMidNight = DateTime.Today.AddDays(1).AddHours(ApiConstants.GetTimeZoneOffsetHour());
         resetTimer.setDateTime(secondDayMidNight, null);
     }
 

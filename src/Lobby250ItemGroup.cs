@@ -28,7 +28,7 @@ public class Lobby250ItemGroup : MonoBehaviour
 		// the shortfall is instantiated.
 		while (items.Count < itemCount)
 		{
-			var obj = Instantiate (Resources.Load<GameObject> ("PoolPrefab/LobbyPrefab/LobbyItemCard_250")) as GameObject;
+			var obj = Instantiate (Resources.Load<GameObject> ("PoolPrefab/LobbyPrefab/LobbyItemCard_250"));
 			obj.transform.parent = transform;
 			obj.transform.localScale = Vector3.one;
 			obj.transform.localPosition = new Vector3 (0, 0, 0);

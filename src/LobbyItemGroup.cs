@@ -29,7 +29,7 @@ public class LobbyItemGroup : MonoBehaviour
 		// Inactive children count too, so only the shortfall is created from the prefab.
 		while (items.Count < itemCount)
 		{
-			var obj = Instantiate (Resources.Load<GameObject> ("PoolPrefab/LobbyPrefab/LobbyItemCard")) as GameObject;
+			var obj = Instantiate (Resources.Load<GameObject> ("PoolPrefab/LobbyPrefab/LobbyItemCard"));
 			obj.transform.parent = transform;
 			obj.transform.localScale = Vector3.one;
 			obj.transform.localPosition = new Vector3 (0, 0, 0);

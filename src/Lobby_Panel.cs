@@ -142,10 +142,10 @@ public class Lobby_Panel<T> : MonoBehaviour, Lobby_Panel_Interface where T : Lob
 
         // 페이드인/아웃 일때 Callback 이벤트를 보낼 클래스 선정 => 기본은 현재 class
         if (Event_Target_Class_Fade_In == null)
-            Event_Target_Class_Fade_In = (MonoBehaviour)gameObject.GetComponent<T>();
+            Event_Target_Class_Fade_In = gameObject.GetComponent<T>();
         // By default both fade callbacks are looked up by method name on this panel itself.
         if (Event_Target_Class_Fade_Out == null)
-            Event_Target_Class_Fade_Out = (MonoBehaviour)gameObject.GetComponent<T>();
+            Event_Target_Class_Fade_Out = gameObject.GetComponent<T>();
         // *
 
         _Awake();

@@ -23,7 +23,7 @@ public class QuestProgressBar : MonoBehaviour {
 	}
 
 	public void setValue(int curr) {
-		uiProgressBar.value = (float)curr/(float)max;
+		uiProgressBar.value = (float)curr/max;
 		label.text = string.Format("{0}/{1}", curr, max);
 	}
 }
