@@ -562,7 +562,7 @@ public class BearPointCardView : BigPopUpView
         this.SetBlock(false);
         PopUpControl.inst.RoulettePopup
         (
-            Korean.ReplaceJosa(LocalizationDB.StringFormat("{0}(을)를 보상으로 받았습니다", new object[]{this.popupGoods.GetNameWithAmount()})),
+            Korean.ReplaceJosa(LocalizationDB.StringFormat("{0}(을)를 보상으로 받았습니다", this.popupGoods.GetNameWithAmount())),
             string.Empty,
             this.popupGoods.GetSpriteAtlas(),
             this.popupGoods.GetSpriteName(),

@@ -37,7 +37,7 @@ public class CharacterDescItem : MonoBehaviour
     {
         StringBuilder stb = new StringBuilder();
 
-        stb.Append(Korean.ReplaceJosa(LocalizationDB.StringFormat("{0}의 특성", new object[]{characterClassData.Name})));
+        stb.Append(Korean.ReplaceJosa(LocalizationDB.StringFormat("{0}의 특성", characterClassData.Name)));
         stb.Append('\n');
 
         string[] guide_play = characterClassData.Guide_play;

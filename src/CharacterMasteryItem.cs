@@ -49,7 +49,7 @@ public class CharacterMasteryItem : MonoBehaviour
             MasteryItem masteryItem = MasteryItem.Create(bind.GetChild(i));
             if (masteryItem == null)
             {
-                ArchLogger.Error("[CharacterMasteryItem.Init] '{0}' is not mastery item.", new object[] { bind.GetChild(i).name });
+                ArchLogger.Error("[CharacterMasteryItem.Init] '{0}' is not mastery item.", bind.GetChild(i).name);
             }
             else
             {

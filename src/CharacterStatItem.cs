@@ -25,12 +25,12 @@ public class CharacterStatItem : MonoBehaviour
         var column = this.transform.Bind<UILabel>("Column");
         // The three newlines between names must match the separator BuildStatText puts between
         // values, or the rows no longer line up.
-        column.text = string.Format("{0}\n\n\n{1}\n\n\n{2}\n\n\n{3}", new object[]{
+        column.text = string.Format("{0}\n\n\n{1}\n\n\n{2}\n\n\n{3}",
             LocalizationDB.Dynamic("공격력"),
             LocalizationDB.Dynamic("방어력"),
             LocalizationDB.Dynamic("체력"),
             LocalizationDB.Dynamic("스테미너")
-        });
+        );
     }
 
     public void SetStatLables(float[] lowStatArray, float[] highStatArray)

@@ -249,9 +249,7 @@ public class EventView : BigPopUpView
 
         if (Lobby.inst != null && Lobby.inst.lobby.AttendanceEventRecords != null)
         {
-            List<AttendanceEventRecord> temp = Lobby.inst.lobby.AttendanceEventRecords;
-
-            foreach (AttendanceEventRecord record in temp)
+            foreach (AttendanceEventRecord record in Lobby.inst.lobby.AttendanceEventRecords)
             {
                 if (record.isExpired())
                 {

@@ -181,18 +181,11 @@ public class Lobby_WaitingBonus : Lobby_Panel<Lobby_WaitingBonus>
     private void MovePosition(bool isMoveDown)
     {
         ArchLogger.Debug("[Lobby_WaitingBonus] : MovePosision  / isMoveDown = {0} ", isMoveDown);
-        float _tarX = 0f;
-        float _tarY = 0f;
-
-        _tarX = Position_X_Lobby;
-
-        _tarY = Position_Y_Lobby_DownPoint;
-
         // Moving down goes to a fixed lobby point; moving up keeps the current x and goes to y
         // 527. Both use a 0.3-second overshooting ease that snaps to whole units.
         if (isMoveDown)
         {
-            trans.DOLocalMove(new Vector2(_tarX, _tarY), 0.3f, true).SetEase(Ease.OutBack, 3f);
+            trans.DOLocalMove(new Vector2(Position_X_Lobby, Position_Y_Lobby_DownPoint), 0.3f, true).SetEase(Ease.OutBack, 3f);
 
         }
         else

@@ -826,11 +826,7 @@ public class SoundFx : MonoBehaviour
 		if (playingFx == null || playingFx.Count <= 0) {
 			return;
 		}
-		FMOD.Studio.EventDescription eventDescription = default(FMOD.Studio.EventDescription);
 		foreach (FMOD.Studio.EventInstance current in playingFx) {
-			current.getDescription(out eventDescription);
-			string str = string.Empty;
-			eventDescription.getPath(out str);
 			if (current.isValid()) {
 				current.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
 				current.release();

@@ -27,17 +27,6 @@ namespace FMOD.Studio
         public int timelinePosition, startPosition;
     }
 
-    public struct EventDescription
-    {
-        internal string path;
-
-        public RESULT getPath(out string path)
-        {
-            path = this.path;
-            return path == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
-        }
-    }
-
     public struct EventInstance
     {
         public IntPtr handle;
@@ -58,13 +47,6 @@ namespace FMOD.Studio
         public RESULT setVolume(float volume) { return With(s => s.volume = volume); }
         public RESULT setTimelinePosition(int position) { return With(s => s.timelinePosition = position); }
         public RESULT release() { IntPtr h = handle; return With(s => { s.released = true; FMODUnity.RuntimeManager.Forget(h); }); }
-
-        public RESULT getDescription(out EventDescription description)
-        {
-            InstanceState state = FMODUnity.RuntimeManager.Find(handle);
-            description = new EventDescription { path = state?.path };
-            return state == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
-        }
     }
 }
 
