@@ -401,12 +401,12 @@ public class Lobby_Notice : Lobby_Panel<Lobby_Notice>
     }
     public void GoToInven()
     {
-        Lobby_MainMenu.inst.ShowContainer(ContainerTab.Collection, 0);
+        Lobby_MainMenu.inst.ShowContainer(ContainerTab.Collection, (int)CollectionCategory.Inven);
         close();
     }
     public void GoToStory()
     {
-        Lobby_MainMenu.inst.ShowContainer(ContainerTab.Collection, 1);
+        Lobby_MainMenu.inst.ShowContainer(ContainerTab.Collection, (int)CollectionCategory.Story);
         close();
     }
     public void GoToFAQ()

@@ -258,14 +258,14 @@ public class Lobby_Setting_Info_Credits : Lobby_Panel<Lobby_Setting_Info_Credits
 
             if (creditsNumb == 0)
             {
-                creditsNumb = 11;
+                creditsNumb = MAX_CREDITS_COUNT;
             }
         }
         else
         {
             creditsNumb++;
 
-            if (creditsNumb > 11)
+            if (creditsNumb > MAX_CREDITS_COUNT)
             {
                 creditsNumb = 1;
             }
