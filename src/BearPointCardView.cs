@@ -105,7 +105,7 @@ public class BearPointCardView : BigPopUpView
     /// True only during a six-card draw, from SelectCard until Update raises the completion alert;
     /// it drives the check in Update.
     /// </summary>
-    private bool flag = false;
+    private bool isWaitingAllOpened = false;
     /// <summary>
     /// Stops ShowAll from flipping cards and playing its sound a second time.
     /// </summary>
@@ -177,14 +177,14 @@ public class BearPointCardView : BigPopUpView
     /// </summary>
     private void Update()
     {
-        if(this.flag)
+        if(this.isWaitingAllOpened)
         {
             if(this.isAllCardOpened())
             {
                 this.progressTick += Time.deltaTime;
                 if(this.progressTick > BearPointCardView.STOP_TIME)
                 {
-                    this.flag = false;
+                    this.isWaitingAllOpened = false;
                     PopUpControl.inst.Alert(LocalizationDB.Dynamic("베어포인트 뽑기 보상이 모두 지급되었습니다."), this.ShowReturnButton);
                 }
             }
@@ -265,7 +265,7 @@ public class BearPointCardView : BigPopUpView
                 }
                 // Six-card mode lets the player flip cards one by one or all at once through the
                 // clear-all button or the card-area collider.
-                this.flag = true;
+                this.isWaitingAllOpened = true;
                 this.cardKind = BearPointCard.CardKind.SixTimes;
                 this.clearAllButton.gameObject.SetActive(true);
                 this.showAllCollider.SetClickCallback(new EventDelegate(this.ShowAll));
@@ -337,7 +337,7 @@ public class BearPointCardView : BigPopUpView
         this.cardsObj.GetComponent<Animator>().Play("Ready");
 
         this.popupGoods = null;
-        this.flag = false;
+        this.isWaitingAllOpened = false;
         this.progressTick = 0f;
 
         this.clearAllLabel.text = LocalizationDB.Dynamic("모두 열기");

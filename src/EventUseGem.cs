@@ -28,7 +28,7 @@ public class EventUseGem : MonoBehaviour
             // These handlers are removed again in OnDisable, so they only fire while the panel is
             // shown.
             MonoBehaviourInstance<LobbyQuestManager>.inst.OnUpdateGemEvent += Refresh;
-            MonoBehaviourInstance<LobbyQuestManager>.inst.OnGetRewards += RecieveReward;
+            MonoBehaviourInstance<LobbyQuestManager>.inst.OnGetRewards += ReceiveReward;
         }
 
         Refresh();
@@ -39,7 +39,7 @@ public class EventUseGem : MonoBehaviour
         if (MonoBehaviourInstance<LobbyQuestManager>.inst != null)
         {
             MonoBehaviourInstance<LobbyQuestManager>.inst.OnUpdateGemEvent -= Refresh;
-            MonoBehaviourInstance<LobbyQuestManager>.inst.OnGetRewards -= RecieveReward;
+            MonoBehaviourInstance<LobbyQuestManager>.inst.OnGetRewards -= ReceiveReward;
         }
     }
 
@@ -64,9 +64,9 @@ public class EventUseGem : MonoBehaviour
         wrapContent.gameObject.SetActive(true);
         // The wrap content hands out negative real indices, so Abs turns -2 into entry 2. Indices
         // beyond the list leave the row unchanged.
-        wrapContent.onInitializeItem = (GameObject go, int w, int r) =>
+        wrapContent.onInitializeItem = (GameObject go, int wrapIndex, int realIndex) =>
         {
-            int i = Mathf.Abs(r);
+            int i = Mathf.Abs(realIndex);
 
             if (i >= eventProgress.Count)
                 return;
@@ -105,12 +105,12 @@ public class EventUseGem : MonoBehaviour
     /// Sorts ascending by GetCompareFactor, with questId breaking ties so that equal factors still
     /// get a fixed order.
     /// </summary>
-    private int ProgressCompare(QuestProgress type1, QuestProgress type2)
+    private int ProgressCompare(QuestProgress progress1, QuestProgress progress2)
     {
-        int sort = type1.GetCompareFactor().CompareTo(type2.GetCompareFactor());
+        int sort = progress1.GetCompareFactor().CompareTo(progress2.GetCompareFactor());
 
         if (sort == 0)
-            return type1.questId.CompareTo(type2.questId);
+            return progress1.questId.CompareTo(progress2.questId);
 
         return sort;
     }
@@ -118,7 +118,7 @@ public class EventUseGem : MonoBehaviour
     /// <summary>
     /// A null reward shows no popup.
     /// </summary>
-    private void RecieveReward(bool expired, BlackSurvival.Model.Goods reward)
+    private void ReceiveReward(bool expired, BlackSurvival.Model.Goods reward)
     {
         if (reward == null)
         {

@@ -23,21 +23,21 @@ public class EventView : BigPopUpView
     }
 
     /// <summary>
-    /// Pairs a tab button with its panel. evnetId is the attendance event id, or 0 for the gem
+    /// Pairs a tab button with its panel. eventId is the attendance event id, or 0 for the gem
     /// event.
     /// </summary>
     public class EventEntry
     {
         public bool startSelect;
-        public int evnetId;
+        public int eventId;
         public string eventName;
         public ArchBigPopupTabButton tab;
         public GameObject gameObject;
         public LobbyEventType eventType;
         
-        public EventEntry(int evnetId, string eventName, ArchBigPopupTabButton tab, GameObject gameObject, LobbyEventType eventType)
+        public EventEntry(int eventId, string eventName, ArchBigPopupTabButton tab, GameObject gameObject, LobbyEventType eventType)
         {
-            this.evnetId = evnetId;
+            this.eventId = eventId;
             this.eventName = eventName;
             this.tab = tab;
             this.gameObject = gameObject;
@@ -148,7 +148,7 @@ public class EventView : BigPopUpView
                 foreach (AttendanceEventRecord record in Lobby.inst.lobby.AttendanceEventRecords)
                 {
                     EventEntry findElement
-                        = eventList.Find(x => (x.eventType == LobbyEventType.CHECK) && (x.evnetId == record.eventId));
+                        = eventList.Find(x => (x.eventType == LobbyEventType.CHECK) && (x.eventId == record.eventId));
 
                     if (findElement != null)
                     {

@@ -42,9 +42,9 @@ public abstract class LobbyCollectionView : MonoBehaviour
         gameObject.SetActive(true);
         isEnabled = true;
 
-        RequestData((isSucess) =>
+        RequestData((isSuccess) =>
         {
-            if (isSucess)
+            if (isSuccess)
             {
                 _OnEnable();
             }

@@ -399,11 +399,11 @@ public class LobbyPromotionAni : Lobby_Panel<LobbyPromotionAni>
 	
 	
 	// 빛반사 이펙트
-	private void OnInitRatingEffect(CharacterGrade _n)
+	private void OnInitRatingEffect(CharacterGrade _charGrade)
 	{
 		// Moves the shine sprite onto the star slot for the grade; a grade outside these five
 		// cases keeps the previous x position.
-		switch(_n)
+		switch(_charGrade)
 		{
 			case CharacterGrade.FIVE_STAR:				
 				OnChangePromotionRatingPosition(-64.7f);
@@ -721,18 +721,18 @@ public class LobbyPromotionAni : Lobby_Panel<LobbyPromotionAni>
 		}
 	}
 	
-	public void OnChangePromotionFondSize(int _nNum)
+	public void OnChangePromotionFondSize(int _nSize)
 	{
-		lbPromoInfo.fontSize = _nNum;
+		lbPromoInfo.fontSize = _nSize;
 	}
 	
 	/// <summary>
 	/// Both labels are reset to white with the given alpha, so any earlier tint is replaced.
 	/// </summary>
-	public void OnChangePromotionLabelAlpha(float _nNum)
+	public void OnChangePromotionLabelAlpha(float _fAlpha)
 	{
-		lbPromoInfo.color = new Color(1.0f, 1.0f, 1.0f, _nNum);
-		lbPromoSubInfo.color = new Color(1.0f, 1.0f, 1.0f, _nNum);
+		lbPromoInfo.color = new Color(1.0f, 1.0f, 1.0f, _fAlpha);
+		lbPromoSubInfo.color = new Color(1.0f, 1.0f, 1.0f, _fAlpha);
 	}
 	
 	public void SetActivePromotionRatingLightCover(bool _flagActive)
@@ -745,9 +745,9 @@ public class LobbyPromotionAni : Lobby_Panel<LobbyPromotionAni>
 		sprEffectPromoRating.transform.localPosition = new Vector2(PosX, sprEffectPromoRating.transform.localPosition.y);
 	}
 	
-	public void OnChangePromotionRatingImage(string _sImgaName)
+	public void OnChangePromotionRatingImage(string _sImageName)
 	{
-		sprEffectPromoRating.spriteName = _sImgaName;
+		sprEffectPromoRating.spriteName = _sImageName;
 	}
 	
 	public void SetNextGradeStar_Size(int w, int h)
@@ -755,9 +755,9 @@ public class LobbyPromotionAni : Lobby_Panel<LobbyPromotionAni>
 		sprNextGradeStar.SetDimensions(w, h);
 	}
 	
-	public void ActivePromotionRating(bool _faglActive)
+	public void ActivePromotionRating(bool _flagActive)
 	{
-		sprNextGradeStar.gameObject.SetActive(_faglActive);
+		sprNextGradeStar.gameObject.SetActive(_flagActive);
 	}
 	
 	public void ActiveSubjectEffect(bool _flagActive)
@@ -765,9 +765,9 @@ public class LobbyPromotionAni : Lobby_Panel<LobbyPromotionAni>
 		sprSubjectEffect_White.gameObject.SetActive(_flagActive);
 	}
 	
-	public void OnChangeAlphaSubjectEffect(float _nNum)
+	public void OnChangeAlphaSubjectEffect(float _fAlpha)
 	{
-		sprSubjectEffect_White.color = new Color(1.0f, 1.0f, 1.0f, _nNum);
+		sprSubjectEffect_White.color = new Color(1.0f, 1.0f, 1.0f, _fAlpha);
 	}
 	
 	public void SetActiveSubjectBox(bool _flagActive)

@@ -10,7 +10,7 @@ public class Lobby_Notice : Lobby_Panel<Lobby_Notice>
     private GameObject objNotice_Btn2;
     private UILabel lbNotice_Btn1;
     private UILabel lbNotice_Btn2;
-    private UITexture textureNotcie;
+    private UITexture textureNotice;
 
     private Notice selectedNotice;
     public Notice Selected_Notice
@@ -51,7 +51,7 @@ public class Lobby_Notice : Lobby_Panel<Lobby_Notice>
         objNotice_Btn2 = transform.Find("Btn_Notice_Event2").gameObject;
         lbNotice_Btn1 = transform.Find("Btn_Notice_Event1/Label_Btn_Noice_Event").GetComponent<UILabel>();
         lbNotice_Btn2 = transform.Find("Btn_Notice_Event2/Label_Btn_Noice_Event").GetComponent<UILabel>();
-        textureNotcie = transform.Find("Texture_Notice").GetComponent<UITexture>();
+        textureNotice = transform.Find("Texture_Notice").GetComponent<UITexture>();
 
         textureLoader = gameObject.AddComponent<NoticeTextureLoader>();
 
@@ -69,9 +69,9 @@ public class Lobby_Notice : Lobby_Panel<Lobby_Notice>
     {
         // The banner reference is dropped before UnloadUnusedAssets, so the loaded image is no
         // longer held by this panel when unused assets are released.
-        if (textureNotcie != null)
+        if (textureNotice != null)
         {
-            textureNotcie.mainTexture = null;
+            textureNotice.mainTexture = null;
         }
         Resources.UnloadUnusedAssets();
 
@@ -202,18 +202,18 @@ public class Lobby_Notice : Lobby_Panel<Lobby_Notice>
         // A null texture leaves the banner empty and skips the enable toggle below.
         if (texture == null)
         {
-            if (textureNotcie.mainTexture != null)
-                textureNotcie.mainTexture = null;
+            if (textureNotice.mainTexture != null)
+                textureNotice.mainTexture = null;
             return;
         }
-        if (textureNotcie.mainTexture != null)
-            textureNotcie.mainTexture = null;
+        if (textureNotice.mainTexture != null)
+            textureNotice.mainTexture = null;
         
-        textureNotcie.mainTexture = texture;
+        textureNotice.mainTexture = texture;
 
         // 텍스처 로딩이 끝나면 게임오브젝트를 비활성하고 다시 활성화 시켜 텍스처 강제 로딩시키기
-        textureNotcie.enabled = false;
-        textureNotcie.enabled = true;
+        textureNotice.enabled = false;
+        textureNotice.enabled = true;
     }
 
     // 버튼 표시 방식의 전환
@@ -420,11 +420,11 @@ public class Lobby_Notice : Lobby_Panel<Lobby_Notice>
 
     }
     // 버튼 이벤트 처리
-    public void OnClickNotice(ButtonProperty _gameObj)
+    public void OnClickNotice(ButtonProperty property)
     {
         // optionText comes from the clicked ButtonProperty. Close goes through the panel manager,
         // which closes this panel only if it is registered; any other text does nothing.
-        switch (_gameObj.optionText)
+        switch (property.optionText)
         {
             case "Close":
                 SoundManager.Instance.GetFx().PlaySoundFX(SoundFXType.UI_BTN);

@@ -330,7 +330,7 @@ public class Lobby_Panel<T> : MonoBehaviour, Lobby_Panel_Interface where T : Lob
 
     // *
     // 페이드 인, 아웃 기능
-    private void setFinishCallBack(MonoBehaviour EventTartget, string method)
+    private void setFinishCallBack(MonoBehaviour eventTarget, string method)
     {
         // After the first call the tween's onFinished is this same list object, so clearing it
         // also empties the list and only the new callback remains.
@@ -338,7 +338,7 @@ public class Lobby_Panel<T> : MonoBehaviour, Lobby_Panel_Interface where T : Lob
             gameObject.GetComponent<TweenAlpha>().onFinished.Clear();
 
         // 페이드 인, 아웃에 끝나는 시점에 콜백 이벤트 설정 및 넘겨주기
-        eventOnFinishedFade.Set(EventTartget, method);
+        eventOnFinishedFade.Set(eventTarget, method);
         // The one shared delegate is re-pointed at the fade-in or fade-out method on each call.
         eventOnFinishedFadeList.Add(eventOnFinishedFade);
         gameObject.GetComponent<TweenAlpha>().onFinished = eventOnFinishedFadeList;

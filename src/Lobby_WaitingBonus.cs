@@ -22,7 +22,7 @@ public class Lobby_WaitingBonus : Lobby_Panel<Lobby_WaitingBonus>
     /// <summary>
     /// Seconds of waiting before the first bonus is requested automatically.
     /// </summary>
-    private const float Fist_Bonus_Time = 60f;
+    private const float First_Bonus_Time = 60f;
     private const float Check_Interval = 1f;
     private const float Position_X_Lobby = 494.4f;
     private const float Position_Y_Lobby_DownPoint = 465f;
@@ -110,13 +110,13 @@ public class Lobby_WaitingBonus : Lobby_Panel<Lobby_WaitingBonus>
         // fails, the count stays 0 and the next tick retries. While a request is pending,
         // isDoingRequest makes repeat calls return at once. Once a bonus was given, 60 seconds
         // after it the button is shown instead.
-        if( bonusCount == 0 && currentIntervalTime.TotalSeconds >= Fist_Bonus_Time)
+        if( bonusCount == 0 && currentIntervalTime.TotalSeconds >= First_Bonus_Time)
         {
             ArchLogger.Debug("[Lobby_WaitingBonus] this.currentIntervalTime = {0}", currentIntervalTime.TotalSeconds);
             currentIntervalTime = TimeSpan.MinValue;
             OnClickBonusButton();
          }
-        else if (currentIntervalTime.TotalSeconds >= Fist_Bonus_Time)
+        else if (currentIntervalTime.TotalSeconds >= First_Bonus_Time)
         {
             OpenButton();
         }
