@@ -1,7 +1,7 @@
 /*
  * The host's part that the engine's scenes and prefabs would do: builds named object hierarchies
  * in code, adds the real components and prints what a screen shows (active labels, sprites and
- * textures) so that a reader can follow the lobby's jobs.
+ * textures) so that a reader can follow the lobby's screens.
  */
 using System;
 using UnityEngine;

@@ -13,13 +13,13 @@ public static partial class Program
         GameServer.Reset();
         PanelFramework();
         BearPointDraw();
-        CharacterJobs();
-        CollectionEventQuestJobs();
-        NoticeCreditsBonusJobs();
-        SoundTileWidgetJobs();
+        CharacterScreens();
+        CollectionEventQuestScreens();
+        NoticeCreditsBonusScreens();
+        SoundTileWidgetScreens();
     }
 
-    /// Job 1: panels register, open and close with the alpha fade; a static panel stays.
+    /// Panels register, open and close with the alpha fade; a static panel stays.
     public static void PanelFramework()
     {
         GameObject root = Host.Node(null, "UI Root");

@@ -1,5 +1,5 @@
 /*
- * Jobs 12, 13 and 14: sound, item tiles and small widgets.
+ * Sound, item tiles and small widgets.
  */
 using System;
 using System.Linq;
@@ -9,15 +9,15 @@ using UnityEngine;
 
 public static partial class Program
 {
-    public static void SoundTileWidgetJobs()
+    public static void SoundTileWidgetScreens()
     {
-        SoundJob();
+        SoundPlayer();
         ItemTiles();
         SmallWidgets();
     }
 
-    /// Job 12: the lobby's sound player reached as the scripts reach it (SoundManager.Instance.GetFx()).
-    public static void SoundJob()
+    /// The lobby's sound player reached as the scripts reach it (SoundManager.Instance.GetFx()).
+    public static void SoundPlayer()
     {
         Engine.Reset();
         GameServer.Reset();
@@ -78,7 +78,7 @@ public static partial class Program
         return string.Join(", ", RuntimeManager.Playing.Select(s => string.Format("{0} @{1:0.#}s x{2:0.##}", s.path, s.timelinePosition / 1000f, s.volume)));
     }
 
-    /// Job 13: the item view's tiles: one high-rank item and its material tree, grayed where not held.
+    /// The item view's tiles: one high-rank item and its material tree, grayed where not held.
     public static void ItemTiles()
     {
         Engine.Reset();
@@ -171,7 +171,7 @@ public static partial class Program
         Host.Add<UILabel>(tile, "Label_Point");
     }
 
-    /// Job 14: the small lobby widgets, each given its data as the lobby gives it, and clicked.
+    /// The small lobby widgets, each given its data as the lobby gives it, and clicked.
     public static void SmallWidgets()
     {
         Engine.Reset();

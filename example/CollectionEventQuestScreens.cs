@@ -1,5 +1,5 @@
 /*
- * Jobs 5, 6 and 7: collection, event popup and quests.
+ * Collection, event popup and quests.
  */
 using System;
 using System.Collections.Generic;
@@ -10,7 +10,7 @@ using UnityEngine;
 
 public static partial class Program
 {
-    public static void CollectionEventQuestJobs()
+    public static void CollectionEventQuestScreens()
     {
         Collection();
         EventPopup();
@@ -26,7 +26,7 @@ public static partial class Program
         return s;
     }
 
-    /// Atlases and textures the goods icons load; also clears the popups left by a former job.
+    /// Atlases and textures the goods icons load; also clears the popups left by a former screen.
     public static void GoodsArt()
     {
         UIAtlas ui = GameObject.CreateAsset("UI").AddComponent<UIAtlas>(), item = GameObject.CreateAsset("ITEM").AddComponent<UIAtlas>();
@@ -48,7 +48,7 @@ public static partial class Program
         Console.WriteLine("== Popups {0}: {1}", when, string.Join(" | ", PopUpControl.inst.opened.Select(p => p.kind + " " + (p.title + " " + p.text + " " + p.desc).Trim())));
     }
 
-    /// Job 5: the collection container of the main menu with its inventory and housing views.
+    /// The collection container of the main menu with its inventory and housing views.
     public static CollectionContainerView BuildCollection(GameObject root)
     {
         Add<UIPanel>(root, "MainMenu");
@@ -137,7 +137,7 @@ public static partial class Program
         tab("inven");
     }
 
-    /// Job 6: the big popup panel with the event view, the prefabs it loads and the promotion notice panel.
+    /// The big popup panel with the event view, the prefabs it loads and the promotion notice panel.
     static AttendanceItem Tile(GameObject go)
     {
         AttendanceItem a = go.AddComponent<AttendanceItem>();
@@ -319,7 +319,7 @@ public static partial class Program
         LocalizationDB.language = SupportLanguage.Korean;
     }
 
-    /// Job 7: the quest manager with the lobby's quest panel, its progress bar and expiry label.
+    /// The quest manager with the lobby's quest panel, its progress bar and expiry label.
     static void Quests()
     {
         Engine.Reset();

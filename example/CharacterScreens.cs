@@ -1,5 +1,5 @@
 /*
- * Jobs 3, 4 and 8: character stat popup, roster and promotion animation.
+ * Character stat popup, roster and promotion animation.
  */
 using System;
 using System.Linq;
@@ -10,7 +10,7 @@ using UnityEngine;
 
 public static partial class Program
 {
-    public static void CharacterJobs()
+    public static void CharacterScreens()
     {
         CharacterStat();
         Roster();
@@ -28,7 +28,7 @@ public static partial class Program
         return property;
     }
 
-    /// Job 3: the big popup with the stat view as the scene holds it: stat columns, traits text with the
+    /// The big popup with the stat view as the scene holds it: stat columns, traits text with the
     /// wiki button, a mastery grid of seven slots and one tab per grade.
     public static CharacterStatView BuildCharacterStat(GameObject root)
     {
@@ -143,7 +143,7 @@ public static partial class Program
             Resources.Register("Character/Full/" + skin, new Texture2D(512, 1024) { name = skin.ToString() });
     }
 
-    /// Job 4: the main menu with the character container (weapon tabs, two card rows in the wrap
+    /// The main menu with the character container (weapon tabs, two card rows in the wrap
     /// content) and the character detail panel it opens.
     public static CharacterContainerView BuildRoster(GameObject root)
     {
@@ -213,7 +213,7 @@ public static partial class Program
             Lobby_MainMenu.inst.IsOpened(), container.gameObject.activeSelf, LobbyCharacterDetail.inst.IsOpened(), LobbyCharacterDetail.inst.nameLabel.text, Sounds());
     }
 
-    /// Job 8: the promotion panel as the scene holds it: result labels, the hanging frame with the
+    /// The promotion panel as the scene holds it: result labels, the hanging frame with the
     /// character's name, profile, five grade stars and the rating shine, the wing and the confirm button.
     public static LobbyPromotionAni BuildPromotion(GameObject root)
     {

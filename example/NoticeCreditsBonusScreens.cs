@@ -1,5 +1,5 @@
 /*
- * Jobs 9, 10 and 11: notice panel, credits and waiting bonus.
+ * Notice panel, credits and waiting bonus.
  */
 using System;
 using System.Collections.Generic;
@@ -9,14 +9,14 @@ using UnityEngine;
 
 public static partial class Program
 {
-    public static void NoticeCreditsBonusJobs()
+    public static void NoticeCreditsBonusScreens()
     {
         NoticePanel();
         CreditsPanel();
         WaitingBonus();
     }
 
-    /// Job 9: the notice panel opened as EventView.OpenNotice/ShowNotice do, its links and Close.
+    /// The notice panel opened as EventView.OpenNotice/ShowNotice do, its links and Close.
     public static void NoticePanel()
     {
         Engine.Reset();
@@ -99,7 +99,7 @@ public static partial class Program
         return notice;
     }
 
-    /// Job 10: credits opened from the settings, turning pages by time and by the arrows, closed.
+    /// Credits opened from the settings, turning pages by time and by the arrows, closed.
     public static void CreditsPanel()
     {
         Engine.Reset();
@@ -143,7 +143,7 @@ public static partial class Program
         return credits.transform.Find("Label_Setting_Info_Credits_Title").GetComponent<UILabel>().text;
     }
 
-    /// Job 11: the waiting bonus of the match room on the real clock: the timed first bonus, the
+    /// The waiting bonus of the match room on the real clock: the timed first bonus, the
     /// button back after the next minute and its tap, StopTimer.
     public static void WaitingBonus()
     {

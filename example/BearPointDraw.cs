@@ -1,5 +1,5 @@
 /*
- * Job 2: the bear-point card draw.
+ * The bear-point card draw.
  */
 using System;
 using System.Linq;
